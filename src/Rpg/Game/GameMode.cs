@@ -1,0 +1,9 @@
+using System;
+
+namespace Galmelio.Play.Rpg.Game {
+    public enum GameMode {
+        Single,
+        TwoPlayer,
+        DeathMatch
+    }
+}

@@ -1,0 +1,30 @@
+/*
+ * Shows a Tag as a sprite on the background, placed once at its character's screen position when
+ * it is built.
+ */
+using Xbox;
+using Galmelio.Run;
+using Galmelio.Edit.Object;
+using Galmelio.Play.Custom;
+using Galmelio.Play.Rpg.Window;
+using Galmelio.Play.Rpg.Scene;
+using Galmelio.Play.Rpg.Game;
+using Galmelio.Edit;
+
+using r = Xbox;
+
+namespace Galmelio.Play.Rpg.Spriting
+{
+    public class SpriteTag : Sprite
+    {
+        public Tag TagData;
+
+        public SpriteTag(Tag spriteTag)
+            : base(Graphics.Background)
+        {
+            TagData = spriteTag;
+            this.X = spriteTag.Character.ScreenX;
+            this.Y = spriteTag.Character.ScreenY;
+        }
+    }
+}
