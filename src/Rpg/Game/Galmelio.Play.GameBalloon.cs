@@ -2,7 +2,6 @@ using System;
 using Galmelio.Run;
 using Galmelio.Play.Rpg;
 using Galmelio.Play.Rpg.Game;
-using Galmelio.Run.Event;
 using Galmelio.Play.Rpg.Utils;
 
 namespace Galmelio.Play.Rpg.Game
@@ -281,7 +280,7 @@ namespace Galmelio.Play.Rpg.Game
                 {
                     if (
                         this.SpecialItem != Surprise.Mummy &&
-                        this.SpecialItem != Surprise.Empty
+                        this.SpecialItem != Surprise.None
                         )
                     {
                         if (this.SpecialItem == Surprise.Fifty)
@@ -314,7 +313,7 @@ namespace Galmelio.Play.Rpg.Game
                 {
                     if (player.StarCounter == 0)
                     {
-                        if (this.SpecialItem != Surprise.Empty)
+                        if (this.SpecialItem != Surprise.None)
                         {
                             if (this.SpecialItem == Surprise.Fifty)
                             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Galmelio.Run;
 using Galmelio.Edit;
-using Galmelio.Play.Rpg.Data;
 using Microsoft.Xna.Framework;
 using Galmelio.Play.Custom;
 
@@ -231,21 +230,21 @@ namespace Galmelio.Play.Rpg.Game
             }
             List<Surprise> ValidSurprises = new List<Surprise>() { Surprise.Red,
         Surprise.Green, Surprise.Blue, Surprise.Yellow, Surprise.Bullet, Surprise.Bomb, Surprise.Ice };
-            if (InGame.System.Awards[3])
+            if (InGame.System.Awards[(int)Award.Fireball])
                 ValidSurprises.Add(Surprise.Fireball);
-            if (InGame.System.Awards[5])
+            if (InGame.System.Awards[(int)Award.Lightning])
                 ValidSurprises.Add(Surprise.Lightning);
-            if (InGame.System.Awards[7])
+            if (InGame.System.Awards[(int)Award.Pause])
                 ValidSurprises.Add(Surprise.Pause);
-            if (InGame.System.Awards[9])
+            if (InGame.System.Awards[(int)Award.Speed])
                 ValidSurprises.Add(Surprise.Speed);
-            if (InGame.System.Awards[10])
+            if (InGame.System.Awards[(int)Award.Star])
                 ValidSurprises.Add(Surprise.Star);
-            if (InGame.System.Awards[12])
+            if (InGame.System.Awards[(int)Award.Multiply])
                 ValidSurprises.Add(Surprise.Multiplicator);
-            if (InGame.System.Awards[18])
+            if (InGame.System.Awards[(int)Award.Air_Strike])
                 ValidSurprises.Add(Surprise.AirStrike);
-            if (InGame.System.Awards[19])
+            if (InGame.System.Awards[(int)Award.Fifty_Points])
                 ValidSurprises.Add(Surprise.Fifty);
             return ValidSurprises[InGame.Rnd.Next(0, ValidSurprises.Count)];
         }

@@ -4,6 +4,8 @@ namespace Galmelio.Play.Rpg.Game {
     public enum GameMode {
         Single,
         TwoPlayer,
-        DeathMatch
+        DeathMatch,
+        SinglePlayer = Single,
+        MultiPlayer = TwoPlayer
     }
 }

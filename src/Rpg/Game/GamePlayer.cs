@@ -14,9 +14,7 @@ using Galmelio.Edit;
 using Galmelio.Play.Custom;
 using Galmelio.Run;
 using Galmelio.Play.Rpg.Spriting;
-using Galmelio.Edit.Object;
 
-using r = Xbox;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 using Buttons = Microsoft.Xna.Framework.Input.Buttons;
 using Color = Microsoft.Xna.Framework.Color;

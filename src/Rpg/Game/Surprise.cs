@@ -19,10 +19,11 @@ namespace Galmelio.Play.Rpg.Game {
         Green,
         Blue,
         Yellow,
-        Bullet,
         AirStrike,
+        Bullet,
         Fifty,
         Stone,
-        Empty
+        Empty,
+        None = Balloon
     }
 }

@@ -5,16 +5,13 @@
  * frees both elements and freezes graphics for the scene change.
  */
 using System;
-using Xbox;
 using Galmelio.Run;
-using Galmelio.Edit.Object;
 using Galmelio.Play.Custom;
 using Galmelio.Play.Rpg.Window;
 using Galmelio.Play.Rpg.Scene;
 using Galmelio.Play.Rpg.Game;
 using Galmelio.Edit;
 
-using r = Xbox;
 using Color = Microsoft.Xna.Framework.Color;
 using Rectangle = Microsoft.Xna.Framework.Rectangle;
 

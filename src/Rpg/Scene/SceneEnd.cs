@@ -5,10 +5,8 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 using Galmelio.Run;
 using Galmelio.Play.Custom;
-using Galmelio.Play.Rpg.Utils.ParticleSystem;
 using Galmelio.Play.Rpg.Game;
 
 namespace Galmelio.Play.Rpg.Scene {

@@ -21,7 +21,7 @@ namespace Galmelio.Play.Rpg.Scene
 		/// </summary>
 		const int MAX_CHAR = 15;
         
-        private WindowNameEdit editWindow;
+        private WindowKeyEdit editWindow;
         private Sprite title;
         private WindowNameInput inputWindow;
 
@@ -31,7 +31,7 @@ namespace Galmelio.Play.Rpg.Scene
             this.title.Z = 0;
             this.title.Bitmap = Cache.Picture(Game.Data.System.TitleName);
             this.title.Bitmap.DrawText(0, 0, (int)GalmelioEdit.GameWindowWidth, 32, "Change Name", (int)AlignmentStyle.Center, true);
-            this.editWindow = new WindowNameEdit(MAX_CHAR);
+            this.editWindow = new WindowKeyEdit(MAX_CHAR);
             this.editWindow.IsVisible = false;
             this.inputWindow = new WindowNameInput();
             this.inputWindow.IsVisible = false;
@@ -52,7 +52,7 @@ namespace Galmelio.Play.Rpg.Scene
             // scene's first Update.
             this.editWindow.IsVisible = true;
             this.inputWindow.IsVisible = true;
-            this.editWindow.update();
+            this.editWindow.Update();
             this.inputWindow.Update();
 
             if (CustomInput1.Cancel)

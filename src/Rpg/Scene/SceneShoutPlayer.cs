@@ -26,7 +26,7 @@ namespace Galmelio.Play.Rpg.Scene
         private bool isUpdatingShout = false;
         private Sprite title;
         private WindowCommand commandwindow;
-        private WindowNameEdit editWindow;
+        private WindowKeyEdit editWindow;
         private WindowNameInput inputWindow;
         private int chosenIndex = 0;
         private string rememberShout = string.Empty;
@@ -47,7 +47,7 @@ namespace Galmelio.Play.Rpg.Scene
             this.commandwindow.Contents.Font.Size = 16;
             this.commandwindow.X = GalmelioEdit.GameWindowCenterX - this.commandwindow.Width / 2;
             this.commandwindow.Y = GalmelioEdit.GameWindowCenterY - this.commandwindow.Height / 2;
-            this.editWindow = new WindowNameEdit(MAX_CHAR);
+            this.editWindow = new WindowKeyEdit(MAX_CHAR);
             this.editWindow.IsVisible = false;
             this.inputWindow = new WindowNameInput();
             this.inputWindow.IsVisible = false;
@@ -76,7 +76,7 @@ namespace Galmelio.Play.Rpg.Scene
             {
                 this.editWindow.IsVisible = true;
                 this.inputWindow.IsVisible = true;
-                this.editWindow.update();
+                this.editWindow.Update();
                 // Overwrites the selected entry every frame with the text typed so far. Since
                 // editWindow.Name is cleared after each edit, the entry shows empty when editing
                 // starts until something is typed.

@@ -42,9 +42,9 @@ namespace Galmelio.Play.Rpg.Scene
             string[] array = { "", "Pictures/", "Particles/" };
             foreach (string folder in array)
             {
-                // Each folder name is appended to the content root after a backslash, and every
+                // Each folder name is appended to the content root after a slash, and every
                 // file is loaded under that folder by its name without extension.
-                System.IO.DirectoryInfo dir = new DirectoryInfo(Cache.content.RootDirectory + "\\" + folder);
+                System.IO.DirectoryInfo dir = new DirectoryInfo(Cache.content.RootDirectory + "/" + folder);
                 
                 foreach (FileInfo fi in dir.GetFiles())
                 {

@@ -5,7 +5,6 @@ using Galmelio.Run;
 using Galmelio.Play.Rpg.Spriting;
 using Galmelio.Play.Rpg.Window;
 using Galmelio.Play.Rpg.Game;
-using Galmelio.Editor.Data;
 using Galmelio.Edit;
 using System.Collections.Generic;
 using Galmelio.Play.Custom;

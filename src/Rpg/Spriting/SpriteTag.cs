@@ -2,16 +2,13 @@
  * Shows a Tag as a sprite on the background, placed once at its character's screen position when
  * it is built.
  */
-using Xbox;
 using Galmelio.Run;
-using Galmelio.Edit.Object;
 using Galmelio.Play.Custom;
 using Galmelio.Play.Rpg.Window;
 using Galmelio.Play.Rpg.Scene;
 using Galmelio.Play.Rpg.Game;
 using Galmelio.Edit;
 
-using r = Xbox;
 
 namespace Galmelio.Play.Rpg.Spriting
 {

@@ -27,13 +27,13 @@ namespace Galmelio.Play.Rpg.Spriting
 		
 		public void Update()
 		{
-            this.IsVisible = Game.InGame.System.IsTimerWorking;
+            this.IsVisible = Rpg.Game.InGame.System.IsTimerWorking;
             // The label is redrawn only when the whole-second count changes. Because totalSec
             // starts at 0, nothing is drawn until that count first differs from 0.
-            if (Game.InGame.Temp.Timer / 60 != this.totalSec)
+            if (Rpg.Game.InGame.Temp.Timer / 60 != this.totalSec)
             {
                 this.Bitmap.ClearTexts();
-                this.totalSec = Game.InGame.Temp.Timer / 60;
+                this.totalSec = Rpg.Game.InGame.Temp.Timer / 60;
                 int min = this.totalSec / 60;
                 int sec = this.totalSec % 60;
                 this.Bitmap.Font.Color = Microsoft.Xna.Framework.Color.Red;

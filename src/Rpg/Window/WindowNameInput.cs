@@ -1,4 +1,3 @@
-using Galmelio.Editor.Data;
 using Galmelio.Edit;
 using Galmelio.Play.Custom;
 using Galmelio.Play.Rpg.Game;

@@ -1,0 +1,76 @@
+/*
+ * Keeps the game system between runs: a SavedGame written as XML (XmlSerializer) to
+ * Galmelio/SavedGame.xml in the user's local application data folder. Loading a file makes its
+ * GameSystem the new InGame.System; without a file the one there stays. Both run at once, so
+ * Status is Idle again when StartLoading or StartSaving returns.
+ */
+using System;
+using System.IO;
+using System.Xml.Serialization;
+using Microsoft.Xna.Framework;
+using Galmelio.Run;
+using Galmelio.Play.Rpg.Game;
+
+namespace Galmelio.Play.Custom
+{
+    public class Storage : GameComponent
+    {
+        public enum StorageGameStatus
+        {
+            Idle,
+            Loading,
+            Saving
+        }
+
+        private static StorageGameStatus status = StorageGameStatus.Idle;
+
+        public Storage(Game game)
+            : base(game)
+        {
+        }
+
+        public static StorageGameStatus Status
+        {
+            get { return status; }
+        }
+
+        private static string FolderPath
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Galmelio"); }
+        }
+
+        private static string FilePath
+        {
+            get { return Path.Combine(FolderPath, "SavedGame.xml"); }
+        }
+
+        public static void StartLoading()
+        {
+            if (!File.Exists(FilePath))
+                return;
+
+            status = StorageGameStatus.Loading;
+            XmlSerializer serializer = new XmlSerializer(typeof(SavedGame));
+            using (FileStream stream = File.OpenRead(FilePath))
+            {
+                SavedGame savedGame = (SavedGame)serializer.Deserialize(stream);
+                InGame.System = savedGame.GameSystem;
+            }
+            status = StorageGameStatus.Idle;
+        }
+
+        public static void StartSaving()
+        {
+            status = StorageGameStatus.Saving;
+            Directory.CreateDirectory(FolderPath);
+            SavedGame savedGame = new SavedGame();
+            savedGame.GameSystem = InGame.System;
+            XmlSerializer serializer = new XmlSerializer(typeof(SavedGame));
+            using (FileStream stream = File.Create(FilePath))
+            {
+                serializer.Serialize(stream, savedGame);
+            }
+            status = StorageGameStatus.Idle;
+        }
+    }
+}

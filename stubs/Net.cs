@@ -1,0 +1,124 @@
+/*
+ * Stand-in for XNA 4.0's Microsoft.Xna.Framework.Net (Xbox LIVE and system-link network sessions),
+ * which MonoGame does not have. Only the members the game calls. With nobody signed in no session
+ * can be created or joined, and a search finds none.
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework.GamerServices;
+
+namespace Microsoft.Xna.Framework.Net
+{
+    public enum NetworkSessionType
+    {
+        SystemLink,
+        PlayerMatch
+    }
+
+    public enum NetworkSessionState
+    {
+        Playing
+    }
+
+    public class NetworkSessionProperties
+    {
+        private Dictionary<int, int?> values = new Dictionary<int, int?>();
+
+        public int? this[int index]
+        {
+            get { return values.TryGetValue(index, out int? value) ? value : null; }
+            set { values[index] = value; }
+        }
+    }
+
+    public class AvailableNetworkSession
+    {
+        public string HostGamertag { get; private set; }
+    }
+
+    public class AvailableNetworkSessionCollection : IEnumerable<AvailableNetworkSession>
+    {
+        private List<AvailableNetworkSession> sessions = new List<AvailableNetworkSession>();
+
+        public IEnumerator<AvailableNetworkSession> GetEnumerator()
+        {
+            return sessions.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+    }
+
+    public class PacketReader
+    {
+    }
+
+    public class NetworkGamer
+    {
+    }
+
+    public class LocalNetworkGamer : NetworkGamer
+    {
+        public bool IsDataAvailable
+        {
+            get { return false; }
+        }
+
+        public int ReceiveData(PacketReader reader, out NetworkGamer sender)
+        {
+            sender = null;
+            return 0;
+        }
+    }
+
+    public class GamerJoinedEventArgs : EventArgs
+    {
+    }
+
+    public class NetworkSessionEndedEventArgs : EventArgs
+    {
+    }
+
+    public sealed class NetworkSession : IDisposable
+    {
+        private NetworkSession()
+        {
+        }
+
+        // No session is ever made, so neither event is raised.
+        public event EventHandler<GamerJoinedEventArgs> GamerJoined { add { } remove { } }
+        public event EventHandler<NetworkSessionEndedEventArgs> SessionEnded { add { } remove { } }
+
+        public GamerCollection<LocalNetworkGamer> LocalGamers { get; private set; }
+
+        public NetworkSessionState SessionState { get; private set; }
+
+        /// <summary>
+        /// A session needs a signed-in gamer, and nobody is signed in.
+        /// </summary>
+        public static NetworkSession Create(NetworkSessionType sessionType, int maxLocalGamers, int maxGamers)
+        {
+            throw new InvalidOperationException("No gamer is signed in.");
+        }
+
+        public static NetworkSession Join(AvailableNetworkSession availableSession)
+        {
+            throw new InvalidOperationException("No gamer is signed in.");
+        }
+
+        /// <summary>
+        /// Finds no session.
+        /// </summary>
+        public static AvailableNetworkSessionCollection Find(NetworkSessionType sessionType, IEnumerable<SignedInGamer> localGamers, NetworkSessionProperties searchProperties)
+        {
+            return new AvailableNetworkSessionCollection();
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
