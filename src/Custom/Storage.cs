@@ -36,7 +36,7 @@ namespace Galmelio.Play.Custom
 
         private static string FolderPath
         {
-            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Galmelio"); }
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Galmelio"); }
         }
 
         private static string FilePath

@@ -1,6 +1,8 @@
 /*
- * Plane: a picture repeated over the whole viewport (the map's fog). Weather: rain, storm or snow
- * over the map; type 0 draws nothing.
+ * Plane: the map's fog layer, a picture laid over the whole viewport and scrolled by Ox/Oy. It
+ * keeps the fog settings SpritesetMap gives it; nothing gives it a picture, so it draws nothing.
+ * Weather: the map's weather effect; the screen's weather type stays 0 (none), which draws
+ * nothing.
  */
 using Galmelio.Run;
 
@@ -8,21 +10,44 @@ namespace Galmelio.Play.Rpg.Spriteset
 {
     public class Plane
     {
-        public int Z, Ox, Oy, BlendType;
-        public float ZoomX = 1f, ZoomY = 1f;
+        public int Z;
+        public int Ox;
+        public int Oy;
+        public float ZoomX = 1f;
+        public float ZoomY = 1f;
         public byte Opacity = 255;
+        public int BlendType;
         public bool IsVisible = true;
 
-        public Plane(Viewport viewport) { }
-        public void Dispose() { }
+        public Plane(Viewport viewport)
+        {
+        }
+
+        public void Dispose()
+        {
+        }
     }
 
     public class Weather
     {
-        public int Type, Max, Ox, Oy;
+        public int Type;
+        public int Max;
+        public int Ox;
+        public int Oy;
 
-        public Weather(Viewport viewport) { }
-        public void Update() { }
-        public void Dispose() { }
+        public Weather(Viewport viewport)
+        {
+        }
+
+        /// <summary>
+        /// Type 0 is no weather: there is nothing to move or draw.
+        /// </summary>
+        public void Update()
+        {
+        }
+
+        public void Dispose()
+        {
+        }
     }
 }
