@@ -55,7 +55,7 @@ namespace Galmelio.Run
             Texture2D texture;
             if (!textures.TryGetValue(path, out texture))
             {
-                texture = Texture2D.FromFile(Graphics.Device, path);
+                texture = Texture2D.FromFile(Graphics.Device, path, DefaultColorProcessors.PremultiplyAlpha);
                 textures[path] = texture;
             }
             return new Bitmap(texture);
