@@ -70,6 +70,11 @@ namespace Galmelio.Tests
         /// </summary>
         public static void Frame(params Keys[] keys)
         {
+            // These frames run far faster than the sounds play, and only MonoGame's own loop hands
+            // back the sounds that ended: let go of the sound effects still playing (a player's
+            // next key comes after they ended), or MonoGame's 256 playing sounds run out.
+            Audio.SoundEffectStop();
+            FrameworkDispatcher.Update();
             Input.Update(new KeyboardState(keys));
             game.Frame(new GameTime());
         }
