@@ -1,8 +1,9 @@
 /*
  * A picture plus what was drawn on it: blits of other bitmaps, filled rectangles and texts. A text
  * drawn into the same rectangle replaces the one there, so a scene may redraw its texts every frame
- * without clearing. Before a frame is drawn, a bitmap with texts or blits is rendered into a texture
- * of its own; a plain picture is drawn straight from its cached texture.
+ * without clearing. Texts are not cut at the bitmap's edges (the HUD writes its values below its
+ * 28-pixel bitmaps). Before a frame is drawn, a bitmap with texts or blits is rendered into a
+ * texture of its own that covers them all; a plain picture is drawn straight from its cached texture.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -69,6 +70,7 @@ namespace Galmelio.Run
         private readonly List<Text> texts = new List<Text>();
         private readonly List<Piece> blits = new List<Piece>();
         private RenderTarget2D rendered;
+        private Rectangle extent;
         private bool isDirty = true;
 
         public int Width;
@@ -159,6 +161,14 @@ namespace Galmelio.Run
         }
 
         /// <summary>
+        /// The part of the bitmap's plane that Texture covers: its rectangle and all its texts.
+        /// </summary>
+        internal Rectangle Extent
+        {
+            get { return texts.Count == 0 && blits.Count == 0 ? Rect : extent; }
+        }
+
+        /// <summary>
         /// Renders the picture, blits and texts into the bitmap's own texture when they changed.
         /// </summary>
         internal void Prepare(SpriteBatch batch)
@@ -171,19 +181,26 @@ namespace Galmelio.Run
             if (!isDirty && rendered != null)
                 return;
 
+            Rectangle covered = Rect;
+            foreach (Text text in texts)
+                covered = Rectangle.Union(covered, text.Rect);
+            if (rendered != null && covered != extent)
+                Release();
+            extent = covered;
+
             GraphicsDevice device = Graphics.Device;
             if (rendered == null)
-                rendered = new RenderTarget2D(device, System.Math.Max(1, Width), System.Math.Max(1, Height));
+                rendered = new RenderTarget2D(device, System.Math.Max(1, extent.Width), System.Math.Max(1, extent.Height));
             device.SetRenderTarget(rendered);
             device.Clear(Color.Transparent);
-            batch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.PointClamp, null, null);
+            batch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.PointClamp, null, null, null, Matrix.CreateTranslation(-extent.X, -extent.Y, 0));
             if (picture != null)
                 batch.Draw(picture, Vector2.Zero, Color.White);
             foreach (Piece blit in blits)
             {
                 Texture2D texture = blit.Source == null ? Graphics.Pixel : blit.Source.Texture;
                 if (texture != null)
-                    batch.Draw(texture, blit.Dest, blit.Source == null ? (Rectangle?)null : blit.SourceRect, blit.Color);
+                    batch.Draw(texture, blit.Dest, blit.Source == null ? (Rectangle?)null : blit.Source.InTexture(blit.SourceRect), blit.Color);
             }
             foreach (Text text in texts)
             {
@@ -204,6 +221,15 @@ namespace Galmelio.Run
             batch.End();
             device.SetRenderTarget(null);
             isDirty = false;
+        }
+
+        /// <summary>
+        /// Where a part of the bitmap lies in Texture.
+        /// </summary>
+        internal Rectangle InTexture(Rectangle part)
+        {
+            part.Offset(-Extent.X, -Extent.Y);
+            return part;
         }
 
         /// <summary>

@@ -1,8 +1,8 @@
 /*
  * A picture on the screen: a Bitmap drawn at X, Y in its viewport, ordered by Z, turned about its
  * origin (Ox, Oy) by Angle degrees, zoomed, faded by Opacity and blended normally (0), added (1) or
- * subtracted (2). SourceRect picks the part of the bitmap that shows. Dispose takes it off the
- * screen.
+ * subtracted (2). SourceRect picks the part of the bitmap that shows (empty: all of it). Dispose
+ * takes it off the screen.
  */
 using Galmelio.Edit;
 using Microsoft.Xna.Framework;
@@ -49,7 +49,7 @@ namespace Galmelio.Run
             set
             {
                 bitmap = value;
-                SourceRect = value == null ? Rectangle.Empty : value.Rect;
+                SourceRect = Rectangle.Empty;
             }
         }
 
@@ -94,9 +94,11 @@ namespace Galmelio.Run
             Texture2D texture = bitmap.Texture;
             if (texture == null)
                 return;
-            Rectangle source = SourceRect.IsEmpty ? bitmap.Rect : SourceRect;
-            batch.Draw(texture, new Vector2(X - viewport.Ox, Y - viewport.Oy), source, Color.White * (Opacity / 255f),
-                MathHelper.ToRadians(Angle), new Vector2(Ox, Oy), new Vector2(ZoomX, ZoomY), SpriteEffects.None, 0);
+            // Without a SourceRect the whole bitmap shows, with its texts past its edges too.
+            Rectangle source = SourceRect.IsEmpty ? bitmap.Extent : SourceRect;
+            Vector2 origin = new Vector2(Ox, Oy) - (SourceRect.IsEmpty ? new Vector2(source.X, source.Y) : Vector2.Zero);
+            batch.Draw(texture, new Vector2(X - viewport.Ox, Y - viewport.Oy), bitmap.InTexture(source), Color.White * (Opacity / 255f),
+                MathHelper.ToRadians(Angle), origin, new Vector2(ZoomX, ZoomY), SpriteEffects.None, 0);
         }
 
         protected override void Dispose(bool disposing)
