@@ -488,7 +488,8 @@ namespace Galmelio.Play.Rpg.Game
                     first.IsPopping = true;
                     int j = 0;
                     maxNumber = 0;
-                    P1PopCount = P2PopCount = 0;
+                    P1PopCount = first.LastPlayerPush == 1 ? 1 : 0; // the first one counts for its pusher too
+                    P2PopCount = first.LastPlayerPush == 2 ? 1 : 0;
                     while (PopList.Count > j)
                     {
                         foreach (GameBalloon neighbour in PopList[j].Surrounded)
@@ -516,9 +517,9 @@ namespace Galmelio.Play.Rpg.Game
                             if (P1PopCount > P2PopCount)
                             {
                                 if (maxNumber == 4 && !InGame.System.Awards[(int)Award.Combo_5])
-                                    UnLock(Award.Combo_5, InGame.Player2);
+                                    UnLock(Award.Combo_5, InGame.Player1);
                                 if (maxNumber == 5 && !InGame.System.Awards[(int)Award.Combo_6])
-                                    UnLock(Award.Combo_6, InGame.Player2);
+                                    UnLock(Award.Combo_6, InGame.Player1);
                                 Pts *=  (InGame.Player1.MultiplicatorCounter > 0 ? 4 : 1);
                                 InGame.Player1.Points += Pts* ComboNumerator;
                                 InGame.System.Tag(first,"+"+Pts.ToString(), "", 120, true, false,Colors[first.color-1],0,(BALLOONS_TO_NEXT_LEVEL+maxNumber*4));
@@ -537,9 +538,9 @@ namespace Galmelio.Play.Rpg.Game
                         else
                         {
                             if (maxNumber == 4 && !InGame.System.Awards[(int)Award.Combo_5])
-                                UnLock(Award.Combo_5, InGame.Player2);
+                                UnLock(Award.Combo_5, InGame.Player1);
                             if (maxNumber == 5 && !InGame.System.Awards[(int)Award.Combo_6])
-                                UnLock(Award.Combo_6, InGame.Player2);
+                                UnLock(Award.Combo_6, InGame.Player1);
                             Pts *= (InGame.Player1.MultiplicatorCounter > 0 ? 4 : 1);
                             InGame.Player1.Points += Pts* ComboNumerator;
                             InGame.System.Tag(first, "+" + Pts.ToString(), "", 120, true, false,Colors[first.color - 1], 0, (BALLOONS_TO_NEXT_LEVEL + maxNumber * 4));
