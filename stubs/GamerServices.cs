@@ -99,9 +99,12 @@ namespace Microsoft.Xna.Framework.GamerServices
     public static class Guide
     {
         /// <summary>
-        /// Always true (unpaid) in the game; only the tests set it to false.
+        /// Always true: the game is unpaid.
         /// </summary>
-        public static bool IsTrialMode { get; set; } = true;
+        public static bool IsTrialMode
+        {
+            get { return true; }
+        }
 
         /// <summary>
         /// No Guide screen is ever on show.
