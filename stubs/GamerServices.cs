@@ -7,7 +7,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 
 namespace Microsoft.Xna.Framework.GamerServices
 {
@@ -45,15 +44,11 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
     }
 
-    public class FriendCollection : GamerCollection<Gamer>
-    {
-    }
-
     public abstract class Gamer
     {
         private static SignedInGamerCollection signedInGamers = new SignedInGamerCollection();
 
-        public string Gamertag { get; protected set; }
+        public string Gamertag { get; }
 
         public static SignedInGamerCollection SignedInGamers
         {
@@ -63,17 +58,12 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class SignedInGamer : Gamer
     {
-        private SignedInGamer()
+        public bool IsSignedInToLive { get; }
+
+        public GamerPrivileges Privileges { get; }
+
+        public void GetFriends()
         {
-        }
-
-        public bool IsSignedInToLive { get; private set; }
-
-        public GamerPrivileges Privileges { get; private set; }
-
-        public FriendCollection GetFriends()
-        {
-            return new FriendCollection();
         }
     }
 
@@ -84,11 +74,11 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class GamerPrivileges
     {
-        public GamerPrivilegeSetting AllowCommunication { get; private set; }
+        public GamerPrivilegeSetting AllowCommunication { get; }
 
-        public bool AllowOnlineSessions { get; private set; }
+        public bool AllowOnlineSessions { get; }
 
-        public bool AllowPurchaseContent { get; private set; }
+        public bool AllowPurchaseContent { get; }
     }
 
     public enum MessageBoxIcon
@@ -117,10 +107,9 @@ namespace Microsoft.Xna.Framework.GamerServices
         /// <summary>
         /// Writes the message box to standard output; no button is ever pressed.
         /// </summary>
-        public static IAsyncResult BeginShowMessageBox(string title, string text, IEnumerable<string> buttons, int focusButton, MessageBoxIcon icon, AsyncCallback callback, object state)
+        public static void BeginShowMessageBox(string title, string text, IEnumerable<string> buttons, int focusButton, MessageBoxIcon icon, AsyncCallback callback, object state)
         {
             Console.WriteLine("[Guide] Message box (" + icon + ") " + title + ": " + text + " [" + string.Join(", ", buttons) + "]");
-            return Task.CompletedTask;
         }
 
         public static void ShowMarketplace(PlayerIndex player)

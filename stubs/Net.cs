@@ -4,7 +4,6 @@
  * can be created or joined, and a search finds none.
  */
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.GamerServices;
 
@@ -23,32 +22,24 @@ namespace Microsoft.Xna.Framework.Net
 
     public class NetworkSessionProperties
     {
-        private Dictionary<int, int?> values = new Dictionary<int, int?>();
-
         public int? this[int index]
         {
-            get { return values.TryGetValue(index, out int? value) ? value : null; }
-            set { values[index] = value; }
+            set { }
         }
     }
 
     public class AvailableNetworkSession
     {
-        public string HostGamertag { get; private set; }
+        public string HostGamertag { get; }
     }
 
-    public class AvailableNetworkSessionCollection : IEnumerable<AvailableNetworkSession>
+    public class AvailableNetworkSessionCollection
     {
         private List<AvailableNetworkSession> sessions = new List<AvailableNetworkSession>();
 
         public IEnumerator<AvailableNetworkSession> GetEnumerator()
         {
             return sessions.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 
@@ -67,10 +58,9 @@ namespace Microsoft.Xna.Framework.Net
             get { return false; }
         }
 
-        public int ReceiveData(PacketReader reader, out NetworkGamer sender)
+        public void ReceiveData(PacketReader reader, out NetworkGamer sender)
         {
             sender = null;
-            return 0;
         }
     }
 
@@ -84,17 +74,13 @@ namespace Microsoft.Xna.Framework.Net
 
     public sealed class NetworkSession : IDisposable
     {
-        private NetworkSession()
-        {
-        }
-
         // No session is ever made, so neither event is raised.
         public event EventHandler<GamerJoinedEventArgs> GamerJoined { add { } remove { } }
         public event EventHandler<NetworkSessionEndedEventArgs> SessionEnded { add { } remove { } }
 
-        public GamerCollection<LocalNetworkGamer> LocalGamers { get; private set; }
+        public GamerCollection<LocalNetworkGamer> LocalGamers { get; }
 
-        public NetworkSessionState SessionState { get; private set; }
+        public NetworkSessionState SessionState { get; }
 
         /// <summary>
         /// A session needs a signed-in gamer, and nobody is signed in.

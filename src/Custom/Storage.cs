@@ -2,7 +2,7 @@
  * Keeps the game system between runs: a SavedGame written as XML (XmlSerializer) to
  * Galmelio/SavedGame.xml in the user's local application data folder. Loading a file makes its
  * GameSystem the new InGame.System; without a file the one there stays. Both run at once, so
- * Status is Idle again when StartLoading or StartSaving returns.
+ * Status is always Idle.
  */
 using System;
 using System.IO;
@@ -17,9 +17,7 @@ namespace Galmelio.Play.Custom
     {
         public enum StorageGameStatus
         {
-            Idle,
-            Loading,
-            Saving
+            Idle
         }
 
         private static StorageGameStatus status = StorageGameStatus.Idle;
@@ -49,19 +47,16 @@ namespace Galmelio.Play.Custom
             if (!File.Exists(FilePath))
                 return;
 
-            status = StorageGameStatus.Loading;
             XmlSerializer serializer = new XmlSerializer(typeof(SavedGame));
             using (FileStream stream = File.OpenRead(FilePath))
             {
                 SavedGame savedGame = (SavedGame)serializer.Deserialize(stream);
                 InGame.System = savedGame.GameSystem;
             }
-            status = StorageGameStatus.Idle;
         }
 
         public static void StartSaving()
         {
-            status = StorageGameStatus.Saving;
             Directory.CreateDirectory(FolderPath);
             SavedGame savedGame = new SavedGame();
             savedGame.GameSystem = InGame.System;
@@ -70,7 +65,6 @@ namespace Galmelio.Play.Custom
             {
                 serializer.Serialize(stream, savedGame);
             }
-            status = StorageGameStatus.Idle;
         }
     }
 }

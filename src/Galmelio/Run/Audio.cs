@@ -2,7 +2,6 @@
  * Sound: WAV files from Content/Audio played with MonoGame's SoundEffect. Sound effects (SE) play
  * once, songs (BGM) and background sounds (BGS) loop until stopped, song effects (ME) play once.
  * Fades run over the given milliseconds, counted by Update once a frame (60 frames a second).
- * Where no audio device can be opened, nothing plays and the game goes on.
  */
 using System;
 using System.Collections.Generic;
@@ -58,14 +57,10 @@ namespace Galmelio.Run
         private static Channel song;
         private static Channel songEffect;
         private static Channel backgroundSound;
-        private static bool isDeviceMissing;
 
         public static void SoundEffectPlay(AudioFile file)
         {
             SoundEffectInstance instance = CreateInstance("SE", file, false);
-            if (instance == null)
-                return;
-
             instance.Play();
             soundEffects.Add(instance);
         }
@@ -166,9 +161,6 @@ namespace Galmelio.Run
 
             Stop(channel);
             SoundEffectInstance instance = CreateInstance(folder, file, isLooping);
-            if (instance == null)
-                return null;
-
             instance.Play();
             return new Channel { Name = file.Name, Instance = instance, Volume = instance.Volume };
         }
@@ -212,36 +204,23 @@ namespace Galmelio.Run
         }
 
         /// <summary>
-        /// A new instance of Content/Audio/folder/name.wav at the file's volume and pitch, or null
-        /// where there is no audio device.
+        /// A new instance of Content/Audio/folder/name.wav at the file's volume and pitch.
         /// </summary>
         private static SoundEffectInstance CreateInstance(string folder, AudioFile file, bool isLooping)
         {
-            if (isDeviceMissing)
-                return null;
-
             string path = Path.Combine(Cache.content.RootDirectory, "Audio", folder, file.Name + ".wav");
-            try
+            SoundEffect sound;
+            if (!sounds.TryGetValue(path, out sound))
             {
-                SoundEffect sound;
-                if (!sounds.TryGetValue(path, out sound))
-                {
-                    sound = SoundEffect.FromFile(path);
-                    sounds.Add(path, sound);
-                }
+                sound = SoundEffect.FromFile(path);
+                sounds.Add(path, sound);
+            }
 
-                SoundEffectInstance instance = sound.CreateInstance();
-                instance.IsLooped = isLooping;
-                instance.Volume = file.Volume / 100f;
-                instance.Pitch = PitchOf(file);
-                return instance;
-            }
-            catch (NoAudioHardwareException)
-            {
-                // No sound card or OpenAL device: play nothing from now on.
-                isDeviceMissing = true;
-                return null;
-            }
+            SoundEffectInstance instance = sound.CreateInstance();
+            instance.IsLooped = isLooping;
+            instance.Volume = file.Volume / 100f;
+            instance.Pitch = PitchOf(file);
+            return instance;
         }
 
         /// <summary>

@@ -17,8 +17,7 @@ namespace Galmelio.Run
     public enum AlignmentStyle
     {
         Left,
-        Center,
-        Right
+        Center
     }
 
     /// <summary>

@@ -59,7 +59,7 @@ namespace Galmelio.Run
         /// </summary>
         public static void Freeze()
         {
-            if (isFrozen || Device == null)
+            if (isFrozen)
                 return;
             isFrozen = true;
             if (frozen != null)
@@ -77,7 +77,7 @@ namespace Galmelio.Run
         {
             // Without a frozen frame the new scene fades in from black.
             isFrozen = false;
-            transitionLength = Math.Max(1, duration);
+            transitionLength = duration;
             transitionLeft = transitionLength;
         }
 
@@ -91,9 +91,6 @@ namespace Galmelio.Run
 
         internal static void Draw()
         {
-            if (Device == null)
-                return;
-
             // Texts and blits are drawn into their bitmaps before the frame is drawn.
             Sprites.Sort(Sprite.Compare);
             foreach (Sprite sprite in Sprites)
@@ -172,12 +169,11 @@ namespace Galmelio.Run
     }
 
     /// <summary>
-    /// A layer of the screen; Ox and Oy shift what is in it (the map's shake moves Ox).
+    /// A layer of the screen; Ox shifts what is in it (the map's shake moves Ox).
     /// </summary>
     public class Viewport
     {
         public int Ox;
-        public int Oy;
         public Tone Tone;
     }
 

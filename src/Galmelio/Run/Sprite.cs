@@ -97,7 +97,7 @@ namespace Galmelio.Run
             // Without a SourceRect the whole bitmap shows, with its texts past its edges too.
             Rectangle source = SourceRect.IsEmpty ? bitmap.Extent : SourceRect;
             Vector2 origin = new Vector2(Ox, Oy) - (SourceRect.IsEmpty ? new Vector2(source.X, source.Y) : Vector2.Zero);
-            batch.Draw(texture, new Vector2(X - viewport.Ox, Y - viewport.Oy), bitmap.InTexture(source), Color.White * (Opacity / 255f),
+            batch.Draw(texture, new Vector2(X - viewport.Ox, Y), bitmap.InTexture(source), Color.White * (Opacity / 255f),
                 MathHelper.ToRadians(Angle), origin, new Vector2(ZoomX, ZoomY), SpriteEffects.None, 0);
         }
 

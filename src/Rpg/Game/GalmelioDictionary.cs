@@ -1,10 +1,8 @@
-// GalmelioDictionary: the serializable key/value store that GameSelfSwitches builds on.
-using System;
+// GalmelioDictionary: the key/value store that GameSelfSwitches builds on.
 using System.Collections.Generic;
 
 namespace Galmelio.Play.Rpg.Game
 {
-    [Serializable]
     public class GalmelioDictionary<TKey, TValue> : Dictionary<TKey, TValue>
     {
     }

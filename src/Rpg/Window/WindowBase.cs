@@ -34,11 +34,6 @@ namespace Galmelio.Play.Rpg.Window
             Height = height;
             window.PlaceSprites();
         }
-
-        public void Empty()
-        {
-            Set(0, 0, 0, 0);
-        }
     }
 
     public class WindowBase
@@ -141,7 +136,7 @@ namespace Galmelio.Play.Rpg.Window
             PlaceSprites();
         }
 
-        public virtual void Dispose()
+        public void Dispose()
         {
             background.Dispose();
             cursor.Dispose();
