@@ -20,8 +20,6 @@ namespace Galmelio.Play.Custom
             Idle
         }
 
-        private static StorageGameStatus status = StorageGameStatus.Idle;
-
         public Storage(Game game)
             : base(game)
         {
@@ -29,7 +27,7 @@ namespace Galmelio.Play.Custom
 
         public static StorageGameStatus Status
         {
-            get { return status; }
+            get { return StorageGameStatus.Idle; }
         }
 
         private static string FolderPath
