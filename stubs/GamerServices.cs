@@ -62,8 +62,12 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public GamerPrivileges Privileges { get; }
 
-        public void GetFriends()
+        /// <summary>
+        /// The gamer's friends: none here.
+        /// </summary>
+        public GamerCollection<Gamer> GetFriends()
         {
+            return new GamerCollection<Gamer>();
         }
     }
 

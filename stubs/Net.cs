@@ -33,13 +33,17 @@ namespace Microsoft.Xna.Framework.Net
         public string HostGamertag { get; }
     }
 
-    public class AvailableNetworkSessionCollection
+    public class AvailableNetworkSessionCollection : IDisposable
     {
         private List<AvailableNetworkSession> sessions = new List<AvailableNetworkSession>();
 
         public IEnumerator<AvailableNetworkSession> GetEnumerator()
         {
             return sessions.GetEnumerator();
+        }
+
+        public void Dispose()
+        {
         }
     }
 

@@ -159,6 +159,8 @@ namespace Galmelio.Tests
                 Assert.DoesNotContain("[Guide] Message from", output);
                 Harness.Frame();
                 Assert.Same(title, Main.Scene);
+                // Nobody made or joined a network session.
+                Assert.False(new GamerServices(Main.GameRef).IsSessionActive);
             });
         }
 

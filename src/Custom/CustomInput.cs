@@ -214,7 +214,7 @@ namespace Galmelio.Play.Custom
                     if (Input.IsTriggered(key)) return true;
 
                 foreach (Buttons button in GameButtons)
-                    if (Pad.IsTriggered(button)) return true;
+                    if (Pad2.IsTriggered(button)) return true;
 
                 return false;
             }

@@ -60,7 +60,7 @@ namespace Galmelio.Play.Custom
         }
 
         public GameRanged()
-            :this(null,"")
+            :this(null,"",0)
         {
         }
 

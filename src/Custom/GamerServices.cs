@@ -48,8 +48,8 @@ namespace Galmelio.Play.Custom
         private static bool isTrialMode = true;
 
         /// <summary>
-        /// Beyond the base class, the component does no work per frame or on disposal; only the
-        /// session members need an instance, everything else is static.
+        /// Beyond the base class, the component does no work per frame; on disposal it disposes
+        /// the session it holds. Only the session members need an instance, everything else is static.
         /// </summary>
         public GamerServices(Game game)
             : base(game)
@@ -62,6 +62,8 @@ namespace Galmelio.Play.Custom
         /// <param name="disposing"></param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && networkSession != null)
+                networkSession.Dispose();
             base.Dispose(disposing);
         }
 
@@ -252,10 +254,9 @@ namespace Galmelio.Play.Custom
                 // swallowed.
                 if ((IsAllowCommunication) && (!Guide.IsVisible))
                 {
-                    CurrentSignedInGamer.GetFriends();
                     // The compose screen opens for the active pad's player with the given text,
-                    // passing all signed-in gamers as recipients.
-                    Guide.ShowComposeMessage(Pad.ActivePlayer, message, Gamer.SignedInGamers);
+                    // passing the player's friends as recipients.
+                    Guide.ShowComposeMessage(Pad.ActivePlayer, message, CurrentSignedInGamer.GetFriends());
                 }
             }
             catch { }
@@ -375,7 +376,7 @@ namespace Galmelio.Play.Custom
         /// <param name="IsSessionActive">true if there is a session; otherwise, false.</param>
         public bool IsSessionActive
         {
-            get { return (networkSession == null) || (networkSession.SessionState == NetworkSessionState.Playing); }
+            get { return (networkSession != null) && (networkSession.SessionState == NetworkSessionState.Playing); }
         }
 
         /// <summary>
@@ -404,6 +405,7 @@ namespace Galmelio.Play.Custom
                     return false;
                 }
 
+                using (sessions)
                 foreach (AvailableNetworkSession nx in sessions)
                 {
                     //we join the first session hosted by the server
@@ -412,6 +414,7 @@ namespace Galmelio.Play.Custom
                         // Only the first session whose host has the fixed server gamertag is
                         // joined and stored; later results are ignored.
                         networkSession = NetworkSession.Join(nx);
+                        HookSessionEvents();
                         return true;
                     }
                 }
@@ -429,13 +432,17 @@ namespace Galmelio.Play.Custom
         {
             try
             {
-                // Creates a system-link session for up to 2 gamers, up to 2 of them local; if
-                // creation throws, the exception is swallowed and no events are hooked.
+                // Creates a system-link session for up to 2 gamers, up to 2 of them local, in place
+                // of any session held before; if creation throws, no session is held, so
+                // IsSessionActive reads false, and no events are hooked.
+                if (networkSession != null)
+                    networkSession.Dispose();
                 networkSession = NetworkSession.Create(NetworkSessionType.SystemLink, maxLocalGamers, maxGamers);
                 HookSessionEvents();
             }
             catch
             {
+                networkSession = null;
             }
         }
 
@@ -444,8 +451,8 @@ namespace Galmelio.Play.Custom
         /// </summary>
         private void HookSessionEvents()
         {
-            // Hooking right after creation makes SessionEnded clear networkSession when this
-            // session ends.
+            // Hooking right after creating or joining makes SessionEnded clear networkSession when
+            // this session ends.
             networkSession.GamerJoined += GamerJoinedEventHandler;
             networkSession.SessionEnded += SessionEndedEventHandler;
         }

@@ -221,6 +221,7 @@ namespace Galmelio.Play.Custom
 
             nextSprite.Bitmap.ClearTexts();
             p1Sprite.Bitmap.ClearTexts();
+            p2Sprite.Bitmap.ClearTexts();
 
             UpdateNext();
             UpdatePoints();
