@@ -10,6 +10,8 @@ using System.Reflection;
 using Galmelio.Play.Custom;
 using Galmelio.Play.Rpg.Game;
 using Galmelio.Play.Rpg.Scene;
+using Galmelio.Play.Rpg.Spriteset;
+using Galmelio.Play.Rpg.Spriting;
 using Galmelio.Play.Rpg.Window;
 using Galmelio.Run;
 using Microsoft.Xna.Framework;
@@ -99,6 +101,15 @@ namespace Galmelio.Tests
         public static T Hud<T>(string field)
         {
             return (T)typeof(HeadUpDisplay).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(InGame.Hud);
+        }
+
+        // The sprites of the map's particle effects of one kind (private to the map's spriteset).
+        public static IEnumerable<Sprite> Particles<T>() where T : SpriteParticle
+        {
+            const BindingFlags field = BindingFlags.NonPublic | BindingFlags.Instance;
+            object spriteset = Main.Scene.GetType().GetField("spriteset", field).GetValue(Main.Scene);
+            List<SpriteParticle> effects = (List<SpriteParticle>)typeof(SpritesetMap).GetField("spriteParticles", field).GetValue(spriteset);
+            return effects.OfType<T>().SelectMany(e => (Sprite[])typeof(SpriteParticle).GetField("particles", field).GetValue(e));
         }
     }
 
@@ -197,6 +208,27 @@ namespace Galmelio.Tests
                 Assert.Equal(Play.Floor, low.RealY);
                 Assert.Equal(Play.Floor - 64, high.RealY);
                 Assert.Equal(high.X, low.X);
+            });
+        }
+
+        [Fact]
+        public void EveryBalloonOfAStartingMapGetsOneSpriteEvenOneThatShowsNothing()
+        {
+            Harness.Run(() =>
+            {
+                Play.Start(0, 96);
+                Play.Put(3, 0, 1).CharacterName = "";
+                Play.Put(5, 0, 2);
+                SpritesetMap spriteset = new SpritesetMap();
+                try
+                {
+                    Assert.Equal(InGame.Map.Balloons, SpritesetMap.characterSprites.Skip(2).Select(s => s.Character));
+                }
+                finally
+                {
+                    spriteset.Dispose();
+                    Harness.Open(new SceneTitle());
+                }
             });
         }
 
@@ -339,6 +371,9 @@ namespace Galmelio.Tests
                 row = new[] { Play.Put(7, 0, 1), Play.Put(9, 0, 2) };
                 InGame.Player1.PushItem(Surprise.Bullet);
                 Harness.Press(Keys.V);
+                // Its smoke puffs fade in turn, none stronger than a new one.
+                Assert.NotEmpty(Play.Particles<Smoke>());
+                Assert.All(Play.Particles<Smoke>(), p => Assert.True(p.Opacity <= 144));
                 Play.Frames(30);
                 Assert.True(row[0].IsErased);
                 Assert.False(row[1].IsErased);
@@ -367,8 +402,16 @@ namespace Galmelio.Tests
                 InGame.Player1.PushItem(Surprise.AirStrike);
                 Harness.Press(Keys.V);
                 Assert.Equal(20, InGame.Party.Ranged.Count(r => r.CharacterName == "AirStrike"));
+                Assert.All(Play.Particles<Burst>(), p => Assert.True(p.Opacity <= 160));
                 Play.Frames(60);
                 Assert.True(row[0].IsErased && row[1].IsErased);
+                Assert.Empty(InGame.Party.Ranged);
+
+                // A shot still flying when the map is left goes with it.
+                InGame.Player1.PushItem(Surprise.Bullet);
+                Harness.Press(Keys.V);
+                Assert.NotEmpty(InGame.Party.Ranged);
+                Harness.Open(new SceneTitle());
                 Assert.Empty(InGame.Party.Ranged);
             });
         }
@@ -503,6 +546,12 @@ namespace Galmelio.Tests
                     Assert.Equal(Surprise.Speed, pick.Invoke(InGame.Map, null));
                     InGame.System.Awards[(int)Award.Fifty_Points] = true;
                     Assert.Equal(Surprise.Fifty, pick.Invoke(InGame.Map, null));
+
+                    // A stone drops into the next free column, round past the right border.
+                    InGame.Map.Balloons.Add(new GameBalloon(19, 0, 1));
+                    typeof(GameMap).GetMethod("DropStone", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(InGame.Map, null);
+                    Assert.Equal(Surprise.Stone, InGame.Map.Balloons.Last().SpecialItem);
+                    Assert.Equal(32, InGame.Map.Balloons.Last().X);
                 }
                 finally
                 {

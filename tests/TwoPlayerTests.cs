@@ -95,6 +95,24 @@ namespace Galmelio.Tests
         }
 
         [Fact]
+        public void ASurpriseBothPlayersTouchInOneFrameGoesToPlayerOneAlone()
+        {
+            Harness.Run(() =>
+            {
+                // Each player stands within a step of the bomb, facing it.
+                Play.Start(1, 360);
+                InGame.Player2.Moveto(472, Play.Floor);
+                InGame.Player2.IsLeft = true;
+                Play.Put(6, 0, Surprise.Bomb);
+                Play.Put(18, 0, 1);
+                Play.Put(19, 0, 3);
+                Harness.Frame();
+                Assert.Equal(new[] { Surprise.Bomb }, InGame.Player1.Surprises);
+                Assert.Empty(InGame.Player2.Surprises);
+            });
+        }
+
+        [Fact]
         public void DeathMatchEndsAtItsTargetAndNamesTheWinnerInWavingLetters()
         {
             Harness.Run(() =>

@@ -186,7 +186,7 @@ namespace Galmelio.Play.Rpg.Game
             if (IsPopping || IsErased) return;
             UpdatePlayer(InGame.Player1);
 
-            if (InGame.Temp.GameMode != GameMode.SinglePlayer) 
+            if (InGame.Temp.GameMode != GameMode.SinglePlayer && !IsPopping) 
                 UpdatePlayer(InGame.Player2);
         }
 
@@ -275,6 +275,7 @@ namespace Galmelio.Play.Rpg.Game
                     {
                         InGame.Map.UntilNextLevel--;
                     }
+                    return;
                 }
                 else
                 {
@@ -303,6 +304,7 @@ namespace Galmelio.Play.Rpg.Game
                             InGame.System.Tag(player, this.SpecialItem.ToString(), "", 60, true, false);
                         }
                         this.Terminate();
+                        return;
                     }
                 }
             }

@@ -191,7 +191,7 @@ namespace Galmelio.Play.Rpg.Game
             {
                 if (!CollideWithAnyBalloon(((col + i) * 64 + 32) % GalmelioEdit.GameWindowWidth, 0))
                 {
-                    Balloons.Add(new GameBalloon(col + i, 0, Surprise.Stone));
+                    Balloons.Add(new GameBalloon((col + i) % (GalmelioEdit.GameWindowWidth / 64), 0, Surprise.Stone));
                     break;
                 }
             }
@@ -779,7 +779,7 @@ namespace Galmelio.Play.Rpg.Game
                 UnLock(Award.Star, player);
             if (!InGame.System.Awards[(int)Award.Level_100] && InGame.Map.Level >= 100)
                 UnLock(Award.Level_100, player);
-            if (!InGame.System.Awards[(int)Award.Level_200] && InGame.Map.Level >= 150)
+            if (!InGame.System.Awards[(int)Award.Level_200] && InGame.Map.Level >= 200)
                 UnLock(Award.Level_200, player);
             if (!InGame.System.Awards[(int)Award.Points_2000] && player.Points >= 2000)
                 UnLock(Award.Points_2000, player);
@@ -921,11 +921,14 @@ namespace Galmelio.Play.Rpg.Game
                     InGame.Hud.IsWarning = true;
                 if (!balloon.IsMoving && balloon.RealY == 48)
                 {
+                    bool isColumnFull = true;
                     for (int i = 1; i < GalmelioEdit.GameWindowHeight / 64-2; i++)
                     {
                         if (IsThereSameBallonHere(balloon.RealX, 48+i*64) == null)
-                            return;
+                            isColumnFull = false;
                     }
+                    if (!isColumnFull)
+                        continue;
                     Audio.SongPlay(new AudioFile("GameOver", 100, 100));
                     InGame.Temp.IsGameover = true;
                     break;

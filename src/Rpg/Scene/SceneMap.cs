@@ -59,10 +59,10 @@ namespace Galmelio.Play.Rpg.Scene
       if (Main.Scene.GetType() == System.Type.GetType("SceneGameover"))
         Graphics.Transition(240);
 
-      if (Main.Scene.GetType() == System.Type.GetType("SceneTitle"))
+      if (Main.Scene.GetType() == typeof(SceneTitle))
         Graphics.Transition();
 
-      if (Main.Scene.GetType() != System.Type.GetType("SceneTitle"))
+      if (Main.Scene.GetType() != typeof(SceneTitle))
         return;
 
       Graphics.Transition();

@@ -28,9 +28,9 @@ namespace Galmelio.Play.Rpg.Scene
             title.Bitmap = Cache.Picture(Game.Data.System.TitleName);
             title.Bitmap.DrawText(0, 0, GalmelioEdit.GameWindowWidth, 32, "Surprises", 1, true);
 
-            // Allows 28 px per PowerNames entry, the row pitch used below; entry 0 is never drawn,
-            // so one row's height is spare.
-            int height = Game.InGame.Temp.PowerNames.Length * 28;
+            // Allows 28 px per PowerNames entry, the row pitch used below, plus the window's 32 px
+            // border; entry 0 is never drawn, so one row's height is spare.
+            int height = Game.InGame.Temp.PowerNames.Length * 28 + 32;
 
             window = new WindowBase(0, 0, 32 * 26, height);
             window.Contents = new Bitmap(window.Width - 32, window.Height - 32);

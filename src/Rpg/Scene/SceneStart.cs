@@ -1,5 +1,5 @@
 /*
- * Opening scene: it loads system data, adds the Storage component, creates the game system once,
+ * Opening scene: it loads system data, adds the Storage component and creates the game system once,
  * and loads every bitmap in the content root, Pictures and Particles folders. Each frame it
  * redraws a waving, multicolored "Press Start". When a pad claims the player, it moves on to
  * either the screen-adjust scene or the title, depending on the stored safe area. While a claimed
@@ -8,6 +8,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Galmelio.Run;
 using Galmelio.Play.Rpg.Game;
@@ -28,7 +29,8 @@ namespace Galmelio.Play.Rpg.Scene
             Pad.IsAssigned = false;
 
             Data.System = Cache.SystemData("system");
-            Main.GameRef.Components.Add(new Storage(Main.GameRef));
+            if (!Main.GameRef.Components.OfType<Storage>().Any())
+                Main.GameRef.Components.Add(new Storage(Main.GameRef));
 
             //Create the game system
             if (InGame.System == null)

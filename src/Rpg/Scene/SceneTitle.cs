@@ -156,8 +156,8 @@ namespace Galmelio.Play.Rpg.Scene
             partyWindow = new WindowCommand(256, commands);
 
             // center window
-            partyWindow.X = (GalmelioEdit.GameWindowWidth - commandWindow.Width) / 2;
-            partyWindow.Y = GalmelioEdit.GameWindowHeight - commandWindow.Height - 32;
+            partyWindow.X = (GalmelioEdit.GameWindowWidth - partyWindow.Width) / 2;
+            partyWindow.Y = GalmelioEdit.GameWindowHeight - partyWindow.Height - 32;
             partyWindow.IsVisible = false;
         }
 
@@ -264,6 +264,8 @@ namespace Galmelio.Play.Rpg.Scene
                         CheckSplat();
                         Data.System.TitleName = InGame.System.IsTrashModeOn ? "Trash01" : "Cute01";
                         title.Bitmap = Cache.Picture(Data.System.TitleName);
+                        title.Bitmap.Font.Size = 24;
+                        title.Bitmap.Font.Color = Color.White;
                         title.Bitmap.DrawText(0, 32 * 6, (int)GalmelioEdit.GameWindowWidth, 32, "Some Fun for Smart People", 1, true);
                         commandWindow.Refresh();
                         InGame.Temp.IsReadyToSave = true;
@@ -275,6 +277,8 @@ namespace Galmelio.Play.Rpg.Scene
                         CheckSplat();
                         Data.System.TitleName = InGame.System.IsTrashModeOn ? "Trash01" : "Cute01";                         
                         title.Bitmap = Cache.Picture(Data.System.TitleName);
+                        title.Bitmap.Font.Size = 24;
+                        title.Bitmap.Font.Color = Color.White;
                         title.Bitmap.DrawText(0, 32 * 6, (int)GalmelioEdit.GameWindowWidth, 32, "Some Fun for Smart People", 1, true);
                         commandWindow.Refresh();
                         InGame.Temp.IsReadyToSave = true;

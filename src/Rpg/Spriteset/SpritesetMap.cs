@@ -86,7 +86,7 @@ namespace Galmelio.Play.Rpg.Spriteset
 		{
 			foreach (GameEvent ev in InGame.Map.Balloons)
 			{
-				if (ev != null && ev.IsGraphicVisible)
+				if (ev != null)
 				{
 					characterSprites.Add(new SpriteCharacter(Graphics.Background, ev));
 				}
@@ -151,6 +151,7 @@ namespace Galmelio.Play.Rpg.Spriteset
 			DisposePictures();
 			DisposeTimer();
 			DisposeParticles();
+			DisposeRangedSprites();
             TileManager.ZoomCenter = new Vector2(GalmelioEdit.GameWindowCenterX, GalmelioEdit.GameWindowCenterY);
 
             InGame.Tags.Dispose();

@@ -136,7 +136,7 @@ namespace Galmelio.Play.Rpg.Spriting
             Setup(fromEvent, fromViewport, "Particles/", "smoke");
             for (int c = 0; c < maxParticles; c++)
             {
-                opacity[c] = c * 12;
+                opacity[c] = (c + 1) * 12;
             }
         }
         #endregion
@@ -189,7 +189,7 @@ namespace Galmelio.Play.Rpg.Spriting
             Setup(fromEvent, fromViewport, "Particles/", "explosion");
             for (int c = 0; c < maxParticles; c++)
             {
-                opacity[c] = c * fadingOpacity;
+                opacity[c] = (c + 1) * fadingOpacity;
             }
         }
         #endregion

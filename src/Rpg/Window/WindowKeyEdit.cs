@@ -27,6 +27,7 @@ namespace Galmelio.Play.Rpg.Window
         }
         public void RestoreDefault()
         {
+            this.Name = string.Empty;
             this.Index = 0;
             Refresh();
         }
