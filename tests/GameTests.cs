@@ -60,8 +60,15 @@ namespace Galmelio.Tests
                 Harness.Frame();
             }
             EndTransition();
+            // The spriteset takes an erased balloon out of the map only once its animation is over,
+            // and the map counts it where it stood meanwhile (the first frame may even have dropped a
+            // full line): the first board leaves the map, and its sprites with it, here.
             foreach (GameBalloon balloon in InGame.Map.Balloons)
                 balloon.Remove();
+            InGame.Map.Balloons.Clear();
+            foreach (SpriteCharacter sprite in SpritesetMap.characterSprites.Skip(2))
+                sprite.Dispose();
+            SpritesetMap.characterSprites.RemoveRange(2, SpritesetMap.characterSprites.Count - 2);
             // What the first board's groups scored when the map started.
             InGame.Player1.Points = 0;
             InGame.Map.UntilNextLevel = 24;
