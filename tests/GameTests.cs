@@ -1,5 +1,5 @@
 /*
- * Issue 5: the one-player game, reached from the title as a player reaches it (Start Game, 1 Player
+ * The one-player game, reached from the title as a player reaches it (Start Game, 1 Player
  * Quest), and the rules under it: stacking, pushing, the pop rule and its points, level up, the
  * powers, game over and the top-score table.
  */

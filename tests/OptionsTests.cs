@@ -1,5 +1,5 @@
 /*
- * Issue 4: Options and every screen it opens, reached from the title as a player reaches them, and
+ * Options and every screen it opens, reached from the title as a player reaches them, and
  * the rules under them: the on-screen keyboard, the difficulty cycle, what is saved and read back.
  */
 using System.IO;

@@ -1,5 +1,5 @@
 /*
- * Issue 2: Press Start, the first-run screen adjustment, the title menu, and the settings kept
+ * Press Start, the first-run screen adjustment, the title menu, and the settings kept
  * between runs.
  */
 using System.IO;

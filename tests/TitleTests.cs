@@ -1,5 +1,5 @@
 /*
- * Issue 3: the title menu's entries (Trash/Cute mode, Controls, Start Game's party window, Tell a
+ * The title menu's entries (Trash/Cute mode, Controls, Start Game's party window, Tell a
  * Friend, Buy, Exit), chosen with the keyboard as a player chooses them.
  */
 using System;

@@ -1,5 +1,5 @@
 /*
- * Issue 6: two players (player two joins with Enter and plays on NumPad4/NumPad6, Delete, End,
+ * Two players (player two joins with Enter and plays on NumPad4/NumPad6, Delete, End,
  * PageDown, NumPad5) and the Death-Match, from the title as a player reaches them.
  */
 using System.Linq;
