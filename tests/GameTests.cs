@@ -542,7 +542,7 @@ namespace Galmelio.Tests
             Harness.Run(() =>
             {
                 Play.Start(0, 96);
-                MethodInfo pick = typeof(GameMap).GetMethod("GetRandonPower", BindingFlags.NonPublic | BindingFlags.Instance);
+                MethodInfo pick = typeof(GameMap).GetMethod("GetRandomPower", BindingFlags.NonPublic | BindingFlags.Instance);
                 System.Random random = InGame.Rnd;
                 try
                 {

@@ -266,7 +266,7 @@ namespace Galmelio.Play.Custom
             j = 0;
             foreach (Surprise surp in InGame.Player2.Surprises)
             {
-                ((DrawableGameComponent)p2Powers[j]).Visible = (surp == Surprise.None ? false : (InGame.Temp.GameMode == GameMode.Single ? false : true));
+                ((DrawableGameComponent)p2Powers[j]).Visible = (surp == Surprise.Balloon ? false : (InGame.Temp.GameMode == GameMode.Single ? false : true));
                 p2Powers[j].SourceRect = InGame.System.PowerIconRectangle(surp);
                 j++;
             }

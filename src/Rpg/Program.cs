@@ -15,7 +15,7 @@ namespace Galmelio.Play.Rpg
             Edit.GalmelioEdit.GameWindowHeight = 720;
             Edit.GalmelioEdit.NumberOfPictures = 2;
             Edit.GalmelioEdit.IsCollisionMaskOn = false;
-            Edit.GalmelioEdit.MaxNumberfOfBranch = 1;
+            Edit.GalmelioEdit.MaxNumberOfBranch = 1;
             Edit.GalmelioEdit.IsFullScreen = false;
             Edit.GalmelioEdit.DefaultFont = "Font";
             Edit.GalmelioEdit.DefaultFontSize = 24;

@@ -15,7 +15,7 @@ namespace Galmelio.Edit
         public static short GameMapHeight { get { return (short)(GameWindowHeight / 32); } }
         public static int NumberOfPictures;
         public static bool IsCollisionMaskOn;
-        public static int MaxNumberfOfBranch;
+        public static int MaxNumberOfBranch;
         public static bool IsFullScreen;
         public static string DefaultFont = "Font";
         public static int DefaultFontSize = 24;

@@ -46,7 +46,7 @@ namespace Galmelio.Play.Rpg.Game
         public short EncounterStep; // encounter step size
         public short Width = GalmelioEdit.GameMapWidth; // width
         public short Height = GalmelioEdit.GameMapHeight; // height
-        private byte[] ObstableBit =
+        private byte[] ObstacleBit =
             new byte[]{0x00,0x00,0x01,0x00,0x02,0x00,0x04,0x00,0x08,0x00,0x00};
         public int PanoramaHue; // panorama hue
         public int FogHue; // fog hue
@@ -111,7 +111,7 @@ namespace Galmelio.Play.Rpg.Game
                         InGame.Player1.StartDizzy();
                         balloon.Terminate();
                     }
-                    else if (balloon.SpecialItem == Surprise.None)
+                    else if (balloon.SpecialItem == Surprise.Balloon)
                         balloon.Terminate();
                     else if (balloon.SpecialItem != Surprise.Mummy)
                     {
@@ -126,7 +126,7 @@ namespace Galmelio.Play.Rpg.Game
                         InGame.Player2.StartDizzy();
                         balloon.Terminate();
                     }
-                    else if (balloon.SpecialItem == Surprise.None)
+                    else if (balloon.SpecialItem == Surprise.Balloon)
                         balloon.Terminate();
                     else if (balloon.SpecialItem != Surprise.Mummy)
                     {
@@ -213,7 +213,7 @@ namespace Galmelio.Play.Rpg.Game
                 if (dropSurpriseCounter == 10 * (InGame.System.Difficulty+1))
                 {
                     dropSurpriseCounter = 0;
-                    this.DropNewSurprise(GetRandonPower());
+                    this.DropNewSurprise(GetRandomPower());
                 }
                 else
                     dropSurpriseCounter++;
@@ -222,7 +222,7 @@ namespace Galmelio.Play.Rpg.Game
             timeCounter++;
         }
 
-        private Surprise GetRandonPower()
+        private Surprise GetRandomPower()
         {
             if (InGame.Rnd.Next(0,4- InGame.System.Difficulty) == 0)
             {
@@ -409,13 +409,13 @@ namespace Galmelio.Play.Rpg.Game
         // Drop Surprise on top of the screen, if Surprise is colliding others are checked
         private void DropNewSurprise(Surprise power)
         {
-            GameBalloon captor = new GameBalloon(InGame.Rnd.Next(0, GalmelioEdit.GameWindowWidth / 64), 0, power);
+            GameBalloon surpriseBalloon = new GameBalloon(InGame.Rnd.Next(0, GalmelioEdit.GameWindowWidth / 64), 0, power);
             for (int i = 0; i < GalmelioEdit.GameWindowWidth / 64; i++)
             {
-                captor.X = (captor.X + 64) % GalmelioEdit.GameWindowWidth;
-                if (!CollideWithAnyBalloon(captor.X, captor.Y))
+                surpriseBalloon.X = (surpriseBalloon.X + 64) % GalmelioEdit.GameWindowWidth;
+                if (!CollideWithAnyBalloon(surpriseBalloon.X, surpriseBalloon.Y))
                 {
-                    Balloons.Add(captor);
+                    Balloons.Add(surpriseBalloon);
                     break;
                 }
             }
@@ -429,27 +429,27 @@ namespace Galmelio.Play.Rpg.Game
         private bool IsCheckPopConditions()
         {
             bool canPop = false;
-            int maxNumber = 0;
+            int joinedCount = 0;
             List<GameBalloon> PopList = new List<GameBalloon>();
             int P1PopCount = 0;
             int P2PopCount = 0;
             foreach (GameBalloon first in Balloons)
             {
-                if (first != null && first.SpecialItem == Surprise.None && !first.IsPopping && !first.IsErased)
+                if (first != null && first.SpecialItem == Surprise.Balloon && !first.IsPopping && !first.IsErased)
                 {
                     PopList.Clear();
                     PopList.Add(first);
                     first.IsPopping = true;
                     int j = 0;
-                    maxNumber = 0;
+                    joinedCount = 0;
                     P1PopCount = P2PopCount = 0;
                     while (PopList.Count > j)
                     {
                         foreach (GameBalloon neighbour in PopList[j].Surrounded)
                         {
-                            if (neighbour != null && neighbour.SpecialItem == Surprise.None && !neighbour.IsPopping)
+                            if (neighbour != null && neighbour.SpecialItem == Surprise.Balloon && !neighbour.IsPopping)
                             {
-                                maxNumber++;
+                                joinedCount++;
                                 neighbour.IsPopping = true;
                                 PopList.Add(neighbour);
                                 if (neighbour.LastPlayerPush == 1)
@@ -460,7 +460,7 @@ namespace Galmelio.Play.Rpg.Game
                         }
                         j++;
                     }
-                    if (maxNumber >= MAX_BALLOON_TO_POP - 1)
+                    if (joinedCount >= MAX_BALLOON_TO_POP - 1)
                     {
                         canPop = true;
                     }
@@ -474,29 +474,29 @@ namespace Galmelio.Play.Rpg.Game
         }
         private void CheckPopConditions()
         {
-            int maxNumber = 0;
+            int joinedCount = 0;
             List<GameBalloon> PopList = new List<GameBalloon>();
             int P1PopCount = 0;
             int P2PopCount = 0;
-            int ComboNumerator=0;
+            int comboCount=0;
             foreach (GameBalloon first in Balloons)
             {
-                if (first != null && first.SpecialItem == Surprise.None && !first.IsMoving && !first.IsPopping && !first.IsErased)
+                if (first != null && first.SpecialItem == Surprise.Balloon && !first.IsMoving && !first.IsPopping && !first.IsErased)
                 {
                     PopList.Clear();
                     PopList.Add(first);
                     first.IsPopping = true;
                     int j = 0;
-                    maxNumber = 0;
+                    joinedCount = 0;
                     P1PopCount = first.LastPlayerPush == 1 ? 1 : 0; // the first one counts for its pusher too
                     P2PopCount = first.LastPlayerPush == 2 ? 1 : 0;
                     while (PopList.Count > j)
                     {
                         foreach (GameBalloon neighbour in PopList[j].Surrounded)
                         {
-                            if (neighbour != null && neighbour.SpecialItem == Surprise.None && !neighbour.IsMoving && !neighbour.IsPopping)
+                            if (neighbour != null && neighbour.SpecialItem == Surprise.Balloon && !neighbour.IsMoving && !neighbour.IsPopping)
                             {
-                                maxNumber++;
+                                joinedCount++;
                                 neighbour.IsPopping = true;
                                 PopList.Add(neighbour);
                                 if (neighbour.LastPlayerPush == 1)
@@ -507,43 +507,43 @@ namespace Galmelio.Play.Rpg.Game
                         }
                         j++;
                     }
-                    if (maxNumber >= MAX_BALLOON_TO_POP - 1)
+                    if (joinedCount >= MAX_BALLOON_TO_POP - 1)
                     {
-                        ComboNumerator++;
+                        comboCount++;
 
-                        int Pts = maxNumber* maxNumber * (maxNumber-1) * (180/timeBetweenBalloons) + InGame.System.Difficulty * 3;
+                        int Pts = joinedCount* joinedCount * (joinedCount-1) * (180/timeBetweenBalloons) + InGame.System.Difficulty * 3;
                         if (InGame.Temp.GameMode != GameMode.Single)
                         {
                             if (P1PopCount > P2PopCount)
                             {
-                                if (maxNumber == 4 && !InGame.System.Awards[(int)Award.Combo_5])
+                                if (joinedCount == 4 && !InGame.System.Awards[(int)Award.Combo_5])
                                     UnLock(Award.Combo_5, InGame.Player1);
-                                if (maxNumber == 5 && !InGame.System.Awards[(int)Award.Combo_6])
+                                if (joinedCount == 5 && !InGame.System.Awards[(int)Award.Combo_6])
                                     UnLock(Award.Combo_6, InGame.Player1);
                                 Pts *=  (InGame.Player1.MultiplicatorCounter > 0 ? 4 : 1);
-                                InGame.Player1.Points += Pts* ComboNumerator;
-                                InGame.System.Tag(first,"+"+Pts.ToString(), "", 120, true, false,Colors[first.color-1],0,(BALLOONS_TO_NEXT_LEVEL+maxNumber*4));
+                                InGame.Player1.Points += Pts* comboCount;
+                                InGame.System.Tag(first,"+"+Pts.ToString(), "", 120, true, false,Colors[first.color-1],0,(GalmelioEdit.DefaultFontSize+joinedCount*4));
                             }
                             if (P1PopCount < P2PopCount)
                             {
-                                if (maxNumber == 4 && !InGame.System.Awards[(int)Award.Combo_5])
+                                if (joinedCount == 4 && !InGame.System.Awards[(int)Award.Combo_5])
                                     UnLock(Award.Combo_5, InGame.Player2);
-                                if (maxNumber == 5 && !InGame.System.Awards[(int)Award.Combo_6])
+                                if (joinedCount == 5 && !InGame.System.Awards[(int)Award.Combo_6])
                                     UnLock(Award.Combo_6, InGame.Player2);
                                 Pts *= (InGame.Player2.MultiplicatorCounter > 0 ? 4 : 1);
-                                InGame.Player2.Points += Pts* ComboNumerator;
-                                InGame.System.Tag(first, "+" + Pts.ToString(), "", 120, true, false, Colors[first.color - 1], 0, (BALLOONS_TO_NEXT_LEVEL + maxNumber * 4));
+                                InGame.Player2.Points += Pts* comboCount;
+                                InGame.System.Tag(first, "+" + Pts.ToString(), "", 120, true, false, Colors[first.color - 1], 0, (GalmelioEdit.DefaultFontSize + joinedCount * 4));
                             }
                         }
                         else
                         {
-                            if (maxNumber == 4 && !InGame.System.Awards[(int)Award.Combo_5])
+                            if (joinedCount == 4 && !InGame.System.Awards[(int)Award.Combo_5])
                                 UnLock(Award.Combo_5, InGame.Player1);
-                            if (maxNumber == 5 && !InGame.System.Awards[(int)Award.Combo_6])
+                            if (joinedCount == 5 && !InGame.System.Awards[(int)Award.Combo_6])
                                 UnLock(Award.Combo_6, InGame.Player1);
                             Pts *= (InGame.Player1.MultiplicatorCounter > 0 ? 4 : 1);
-                            InGame.Player1.Points += Pts* ComboNumerator;
-                            InGame.System.Tag(first, "+" + Pts.ToString(), "", 120, true, false,Colors[first.color - 1], 0, (BALLOONS_TO_NEXT_LEVEL + maxNumber * 4));
+                            InGame.Player1.Points += Pts* comboCount;
+                            InGame.System.Tag(first, "+" + Pts.ToString(), "", 120, true, false,Colors[first.color - 1], 0, (GalmelioEdit.DefaultFontSize + joinedCount * 4));
                         }
                         foreach (GameBalloon popped in PopList)
                         {
@@ -562,24 +562,24 @@ namespace Galmelio.Play.Rpg.Game
         #region Player Control
         public void UpdatePlayers()
         {
-            if (CustomInput1.Shout && InGame.Player1.IsWaitingForShout == 0)
+            if (CustomInput1.Shout && InGame.Player1.ShoutWaitCounter == 0)
             {
-                InGame.Player1.IsWaitingForShout = 3 * 60;
+                InGame.Player1.ShoutWaitCounter = 3 * 60;
                 InGame.System.Tag(InGame.Player1, InGame.System.ShoutPlayer1[InGame.Rnd.Next(0, 7)], "", 3 * 60, true,
                     false,Color.LightBlue
-                    ,0,BALLOONS_TO_NEXT_LEVEL);
+                    ,0,GalmelioEdit.DefaultFontSize);
             }
                 InGame.Player1.GoLeft = (InGame.Player1.SwapCounter == 0 ? CustomInput1.Left : CustomInput1.Right);
                 InGame.Player1.GoRight = (InGame.Player1.SwapCounter == 0 ? CustomInput1.Right : CustomInput1.Left);
                 InGame.Player1.GoJump = CustomInput1.Jump;
             if (InGame.Temp.GameMode != GameMode.Single)
             {
-                if (CustomInput2.Shout && InGame.Player2.IsWaitingForShout == 0)
+                if (CustomInput2.Shout && InGame.Player2.ShoutWaitCounter == 0)
                 {
-                    InGame.Player2.IsWaitingForShout = 3 * 60;
+                    InGame.Player2.ShoutWaitCounter = 3 * 60;
                     InGame.System.Tag(InGame.Player2, InGame.System.ShoutPlayer2[InGame.Rnd.Next(0, 7)], "", 3 * 60, true,
                         false, Color.PaleVioletRed,
-                        0, BALLOONS_TO_NEXT_LEVEL);
+                        0, GalmelioEdit.DefaultFontSize);
                 }
                 InGame.Player2.GoLeft = InGame.Player2.SwapCounter == 0 ? CustomInput2.Left : CustomInput2.Right;
                 InGame.Player2.GoRight = InGame.Player2.SwapCounter == 0 ? CustomInput2.Right : CustomInput2.Left;
@@ -685,11 +685,11 @@ namespace Galmelio.Play.Rpg.Game
                 InGame.System.SoundPlay(Data.System.BuzzerSoundEffect);
                 return;
             }
-            int playDuration = 30 * 60;
-            InGame.Temp.Timer = playDuration;
+            int pauseDuration = 30 * 60;
+            InGame.Temp.Timer = pauseDuration;
             InGame.System.IsTimerWorking = true;
             InGame.System.MusicEffectPlay(new AudioFile("Pause", 100, 100));
-            InGame.System.Tag(player, "", "pause", playDuration,true,false);
+            InGame.System.Tag(player, "", "pause", pauseDuration,true,false);
         }
 
         private void PlayMultiplicator(GamePlayer player)
@@ -882,12 +882,12 @@ namespace Galmelio.Play.Rpg.Game
         {
             foreach (GameBalloon balloon in Balloons)
             {
-                if (!balloon.IsMoving && balloon.SpecialItem == Surprise.None)
+                if (!balloon.IsMoving && balloon.SpecialItem == Surprise.Balloon)
                 {
-                    balloon.Surrounded[0] = IsThereSameBallonHere(balloon.X, balloon.Y + 64, balloon.color);
-                    balloon.Surrounded[1] = IsThereSameBallonHere(balloon.X - 64, balloon.Y, balloon.color);
-                    balloon.Surrounded[2] = IsThereSameBallonHere(balloon.X + 64, balloon.Y, balloon.color);
-                    balloon.Surrounded[3] = IsThereSameBallonHere(balloon.X, balloon.Y - 64, balloon.color);
+                    balloon.Surrounded[0] = FindBalloonAt(balloon.X, balloon.Y + 64, balloon.color);
+                    balloon.Surrounded[1] = FindBalloonAt(balloon.X - 64, balloon.Y, balloon.color);
+                    balloon.Surrounded[2] = FindBalloonAt(balloon.X + 64, balloon.Y, balloon.color);
+                    balloon.Surrounded[3] = FindBalloonAt(balloon.X, balloon.Y - 64, balloon.color);
                 }
                 else
                 {
@@ -917,14 +917,14 @@ namespace Galmelio.Play.Rpg.Game
             }
             foreach (GameBalloon balloon in Balloons)
             {
-                if (!balloon.IsMoving && balloon.RealY == 176 && IsThereSameBallonHere(balloon.RealX, balloon.RealY+64) != null)
+                if (!balloon.IsMoving && balloon.RealY == 176 && FindBalloonAt(balloon.RealX, balloon.RealY+64) != null)
                     InGame.Hud.IsWarning = true;
                 if (!balloon.IsMoving && balloon.RealY == 48)
                 {
                     bool isColumnFull = true;
                     for (int i = 1; i < GalmelioEdit.GameWindowHeight / 64-2; i++)
                     {
-                        if (IsThereSameBallonHere(balloon.RealX, 48+i*64) == null)
+                        if (FindBalloonAt(balloon.RealX, 48+i*64) == null)
                             isColumnFull = false;
                     }
                     if (!isColumnFull)
@@ -977,7 +977,7 @@ namespace Galmelio.Play.Rpg.Game
         #endregion
 
         #region Misc Methods
-        private GameBalloon IsThereSameBallonHere(int x, int y,int c)
+        private GameBalloon FindBalloonAt(int x, int y,int c)
         {
             foreach (GameBalloon balloon in Balloons)
             {
@@ -986,7 +986,7 @@ namespace Galmelio.Play.Rpg.Game
             }
             return null;
         }
-        private GameBalloon IsThereSameBallonHere(int x, int y)
+        private GameBalloon FindBalloonAt(int x, int y)
         {
             foreach (GameBalloon balloon in Balloons)
             {
@@ -996,7 +996,7 @@ namespace Galmelio.Play.Rpg.Game
             return null;
         }
 
-        private bool IsThereABallonThere(GameBalloon balloon)
+        private bool IsThereABalloonThere(GameBalloon balloon)
         {
             if (balloon.IsCollidingWithPlayer(InGame.Player1))
             {
@@ -1091,7 +1091,7 @@ namespace Galmelio.Play.Rpg.Game
             FogHue = data.FogHue;
             FogOpacity = data.FogOpacity;
             FogBlendType = data.FogBlendType;
-            FogZoom = (float)data.FogZoom / 100.0F;
+            FogZoom = data.FogZoom / 100.0F;
             FogSx = data.FogSx;
             FogSy = data.FogSy;
 
@@ -1267,18 +1267,18 @@ namespace Galmelio.Play.Rpg.Game
         private void UpdateEvents()
         {
             //We must Remove dead balls before Update and after Update to avoid Sorting issues wthout using LinkedHashMap
-            List<GameBalloon> BallonsSurvived = new List<GameBalloon>();
+            List<GameBalloon> BalloonsSurvived = new List<GameBalloon>();
             foreach (GameBalloon balloon in Balloons)
             {
                 if (balloon != null && !balloon.IsErased)
                 {
                     if (balloon.IsOnScreen || !balloon.IsAntilag)
-                        BallonsSurvived.Add(balloon);
+                        BalloonsSurvived.Add(balloon);
                 }
             }
 
             // Event update
-            foreach (GameBalloon balloon in BallonsSurvived)
+            foreach (GameBalloon balloon in BalloonsSurvived)
             {
                 balloon.Update();
             }
@@ -1320,7 +1320,7 @@ namespace Galmelio.Play.Rpg.Game
             player.AnimeCount = 0;
             int distanceAhead = (player.IsLeft ? -64 : 64);
             List<GameBalloon> Avance = new List<GameBalloon>();
-            GameBalloon first = IsThereSameBallonHere((player.X + distanceAhead) / 64 *
+            GameBalloon first = FindBalloonAt((player.X + distanceAhead) / 64 *
                 64 + 32, player.Y / 64 * 64 + 64 - 16);
             if (first == null)
             {
@@ -1339,9 +1339,9 @@ namespace Galmelio.Play.Rpg.Game
                 Avance.Add(first);
             }
 
-            while (!Avance[Avance.Count-1].IsMoving && IsThereSameBallonHere(Avance[Avance.Count - 1].X + distanceAhead, Avance[Avance.Count-1].Y) != null)
+            while (!Avance[Avance.Count-1].IsMoving && FindBalloonAt(Avance[Avance.Count - 1].X + distanceAhead, Avance[Avance.Count-1].Y) != null)
             {
-                Avance.Add(IsThereSameBallonHere(Avance[Avance.Count - 1].X + distanceAhead, Avance[Avance.Count - 1].Y));
+                Avance.Add(FindBalloonAt(Avance[Avance.Count - 1].X + distanceAhead, Avance[Avance.Count - 1].Y));
                 if (Avance[Avance.Count - 1].SpecialItem == Surprise.Mummy)
                 {
                     // can't push mummies
@@ -1386,7 +1386,7 @@ namespace Galmelio.Play.Rpg.Game
             if (color > 0)
             {
                 CountBalloonPush++;
-                if (CountBalloonPush == 7)
+                if (CountBalloonPush == PENALTY_FOR_MUMMY)
                 {
                     CountBalloonPush = 0;
                     DropNewSurprise(Surprise.Mummy);
@@ -1425,7 +1425,7 @@ namespace Galmelio.Play.Rpg.Game
             if (fogOpacityDuration >= 1)
             {
                 int d = fogOpacityDuration; // Divisor d
-                FogOpacity = (byte)(((int)FogOpacity * (d - 1) + fogOpacityTarget) / d);
+                FogOpacity = (byte)((FogOpacity * (d - 1) + fogOpacityTarget) / d);
                 fogOpacityDuration--;
             }
         }

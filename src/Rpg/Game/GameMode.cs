@@ -4,8 +4,6 @@ namespace Galmelio.Play.Rpg.Game {
     public enum GameMode {
         Single,
         TwoPlayer,
-        DeathMatch,
-        SinglePlayer = Single,
-        MultiPlayer = TwoPlayer
+        DeathMatch
     }
 }

@@ -79,7 +79,7 @@ namespace Galmelio.Play.Rpg.Game
         /// <summary>
         /// Decremented once per update in UpdatePlayerMove until it reaches zero.
         /// </summary>
-        public int IsWaitingForShout = 0;
+        public int ShoutWaitCounter = 0;
 
         // While the jump button remains pressed, we'll keep track of how long the
         // player has been jumping for with the jumpTime member variable.
@@ -211,19 +211,19 @@ namespace Galmelio.Play.Rpg.Game
             {
                 // The transfer is capped by the loser's score so it never goes below zero: with 12
                 // points, 12 move across and the tags show -12 and +12.
-                int x = Math.Min(InGame.Player1.Points, 20);
-                InGame.Player1.Points -= x;
-                InGame.Player2.Points += x;
-                InGame.System.Tag(InGame.Player1, "-" + x, "", 80, true, false);
-                InGame.System.Tag(InGame.Player2, "+" + x, "", 80, true, false);
+                int transferred = Math.Min(InGame.Player1.Points, 20);
+                InGame.Player1.Points -= transferred;
+                InGame.Player2.Points += transferred;
+                InGame.System.Tag(InGame.Player1, "-" + transferred, "", 80, true, false);
+                InGame.System.Tag(InGame.Player2, "+" + transferred, "", 80, true, false);
             }
             else
             {
-                int x = Math.Min(InGame.Player2.Points, 20);
-                InGame.Player2.Points -= x;
-                InGame.Player1.Points += x;
-                InGame.System.Tag(InGame.Player2, "-" + x, "", 80, true, false);
-                InGame.System.Tag(InGame.Player1, "+" + x, "", 80, true, false);
+                int transferred = Math.Min(InGame.Player2.Points, 20);
+                InGame.Player2.Points -= transferred;
+                InGame.Player1.Points += transferred;
+                InGame.System.Tag(InGame.Player2, "-" + transferred, "", 80, true, false);
+                InGame.System.Tag(InGame.Player1, "+" + transferred, "", 80, true, false);
             }
             // The timer is reset rather than added to, so calling this again while dizzy restarts
             // the full period and takes points again.
@@ -275,12 +275,12 @@ namespace Galmelio.Play.Rpg.Game
             // Builds both boxes from their bottom-centre anchors and tests whether the overlap
             // rectangle has positive area; edges that only touch do not count, and no pixels are
             // compared.
-            var otherBox = new Rectangle(newX - this.CollisionWidth/2, newY - this.CollisionHeight, this.CollisionWidth, this.CollisionHeight);
-            var pixelBox = new Rectangle(ev.RealX - ev.CollisionWidth/2, ev.RealY - ev.CollisionHeight, ev.CollisionWidth, ev.CollisionHeight);
-            var top = Math.Max(otherBox.Top, pixelBox.Top);
-            var bottom = Math.Min(otherBox.Bottom, pixelBox.Bottom);
-            var left = Math.Max(otherBox.Left, pixelBox.Left);
-            var right = Math.Min(otherBox.Right, pixelBox.Right);
+            var playerBox = new Rectangle(newX - this.CollisionWidth/2, newY - this.CollisionHeight, this.CollisionWidth, this.CollisionHeight);
+            var balloonBox = new Rectangle(ev.RealX - ev.CollisionWidth/2, ev.RealY - ev.CollisionHeight, ev.CollisionWidth, ev.CollisionHeight);
+            var top = Math.Max(playerBox.Top, balloonBox.Top);
+            var bottom = Math.Min(playerBox.Bottom, balloonBox.Bottom);
+            var left = Math.Max(playerBox.Left, balloonBox.Left);
+            var right = Math.Min(playerBox.Right, balloonBox.Right);
             if (top < bottom && left < right)
             {
                 return true;
@@ -458,7 +458,7 @@ namespace Galmelio.Play.Rpg.Game
             if (SpeedCounter > 0) SpeedCounter--;
             if (StarCounter > 0) StarCounter--;
             if (SwapCounter > 0) SwapCounter--;
-            if (IsWaitingForShout > 0) IsWaitingForShout--;
+            if (ShoutWaitCounter > 0) ShoutWaitCounter--;
             if (MultiplicatorCounter > 0) MultiplicatorCounter--;
 
             // On réinitialise la direction

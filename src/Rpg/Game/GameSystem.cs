@@ -107,7 +107,7 @@ namespace Galmelio.Play.Rpg.Game
         this.TopScores[index] = new Score(string.Empty, 0, 0, "00:00");
 
       for (int index = 0; index < 60; ++index)
-        this.cosinus.Add(Math.Cos((double) (index * 6.2831855f / 60f)));
+        this.cosinus.Add(Math.Cos(index * MathHelper.TwoPi / 60f));
     }
 
     public void UpdateData()
@@ -147,7 +147,7 @@ namespace Galmelio.Play.Rpg.Game
         // The table index spreads the characters over one full period: for 4 characters it reads
         // entries 0, 15, 30 and 45. With fontSize 20 and amplitude 4 the size ranges from 16 to
         // 24. Empty text never enters the loop, so the division is never reached.
-        bit.Font.Size = (int) ((double) fontSize + (double) amplitude * this.cosinus[index * this.cosinus.Count / text.Length]);
+        bit.Font.Size = (int) (fontSize + amplitude * this.cosinus[index * this.cosinus.Count / text.Length]);
         // Each cell is fontSize + amplitude square, the largest size the wave reaches, and the
         // cells sit side by side from rect.X.
         bit.DrawText(new Rectangle(rect.X + index * (fontSize + amplitude), rect.Y, fontSize + amplitude, fontSize + amplitude), text[index].ToString(), 1, true);
@@ -163,16 +163,16 @@ namespace Galmelio.Play.Rpg.Game
       for (int index = 0; index < text.Length; ++index)
       {
         bit.Font.Color = color;
-        bit.Font.Size = (int) ((double) fontSize + (double) amplitude * this.cosinus[index * this.cosinus.Count / text.Length]);
+        bit.Font.Size = (int) (fontSize + amplitude * this.cosinus[index * this.cosinus.Count / text.Length]);
         bit.DrawText(new Rectangle(rect.X + index * (fontSize + amplitude), rect.Y, fontSize + amplitude, fontSize + amplitude), text[index].ToString(), 1, true);
       }
     }
 
-    public Rectangle PowerIconRectangle(Surprise idValue)
+    public Rectangle PowerIconRectangle(Surprise surprise)
     {
             // Icons sit in a sheet four 32-pixel columns wide. The four colour power-ups use row y
             // 96, or row y 160 when IsTrashModeOn, and any other value returns Rectangle.Empty.
-            switch (idValue)
+            switch (surprise)
             {
                 case Surprise.Bomb:
                     return new Rectangle(0, 0, 32, 32);
@@ -228,10 +228,10 @@ namespace Galmelio.Play.Rpg.Game
       // The timer drops by one per call and holds at zero.
       if (this.IsTimerWorking && InGame.Temp.Timer > 0)
         --InGame.Temp.Timer;
-      double cosinu = this.cosinus[0];
+      double first = this.cosinus[0];
       // Moving the first entry to the end shifts the wave one step, so it repeats every 60 calls.
       this.cosinus.RemoveAt(0);
-      this.cosinus.Add(cosinu);
+      this.cosinus.Add(first);
     }
 
     public void Tag(
@@ -246,7 +246,7 @@ namespace Galmelio.Play.Rpg.Game
       string str = string.Empty;
       for (int index = 0; index < text.Length; ++index)
       {
-        if ((int) text[index] == (int) from)
+        if (text[index] == from)
           str += to.ToString();
         else
           str += text[index].ToString();
@@ -271,7 +271,7 @@ namespace Galmelio.Play.Rpg.Game
       // Null stops the song; an empty name is recorded as playing, but nothing is started.
       if (MusicLoop != null)
       {
-        if (!(MusicLoop.Name != ""))
+        if (MusicLoop.Name == "")
           return;
         
                 Audio.SongPlay(MusicLoop);
@@ -289,7 +289,7 @@ namespace Galmelio.Play.Rpg.Game
     {
       // Clearing PlayingSong means a later MemorizeSong records no song; seconds are converted to
       // milliseconds.
-      this.PlayingSong = (AudioFile) null;
+      this.PlayingSong = null;
       Audio.SongFadeOut(second * 1000);
     }
 
@@ -311,7 +311,7 @@ namespace Galmelio.Play.Rpg.Game
       this.PlayingBackground = soundLoop;
       if (soundLoop != null)
       {
-        if (!(soundLoop.Name != ""))
+        if (soundLoop.Name == "")
           return;
         Audio.BackgroundSoundPlay(soundLoop);
       }
@@ -321,7 +321,7 @@ namespace Galmelio.Play.Rpg.Game
 
     public void SoundLoopFade(int second)
     {
-      this.PlayingBackground = (AudioFile) null;
+      this.PlayingBackground = null;
       Audio.BackgroundSoundFadeOut(second * 1000);
     }
 
@@ -355,7 +355,7 @@ namespace Galmelio.Play.Rpg.Game
     public void SoundPlay(AudioFile se)
     {
       // Null or unnamed effects are ignored.
-      if (se == null || !(se.Name != ""))
+      if (se == null || se.Name == "")
         return;
 
       Audio.SoundEffectPlay(se);

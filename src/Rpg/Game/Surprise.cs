@@ -23,7 +23,6 @@ namespace Galmelio.Play.Rpg.Game {
         Bullet,
         Fifty,
         Stone,
-        Empty,
-        None = Balloon
+        Empty
     }
 }

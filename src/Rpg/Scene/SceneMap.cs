@@ -31,7 +31,7 @@ namespace Galmelio.Play.Rpg.Scene
         Graphics.SplashTexture.Dispose();
 
       InGame.System.Tag(InGame.Player1, InGame.System.Player1Name, "", 120, true, false);
-      if (InGame.Temp.GameMode == GameMode.SinglePlayer)
+      if (InGame.Temp.GameMode == GameMode.Single)
         return;
 
       // In a multiplayer game the second slot shows the player 2 name if that pad is connected,
@@ -103,7 +103,7 @@ namespace Galmelio.Play.Rpg.Scene
         }
         else
         {
-          if (InGame.Temp.GameMode == GameMode.MultiPlayer && !Pad2.IsAssigned)
+          if (InGame.Temp.GameMode == GameMode.TwoPlayer && !Pad2.IsAssigned)
           {
             if (Graphics.FrameCount % 240 == 0)
               InGame.System.Tag(InGame.Player2, "To join", "", 120, true, false);
@@ -118,10 +118,10 @@ namespace Galmelio.Play.Rpg.Scene
           // the guide opens, when pad 1 drops, or when an assigned pad 2 drops. The rest of this
           // frame still runs, and the pause branch takes over from the next frame.
           if (CustomInput1.Confirm || 
-                InGame.Temp.GameMode != GameMode.SinglePlayer && CustomInput2.Confirm ||
+                InGame.Temp.GameMode != GameMode.Single && CustomInput2.Confirm ||
                     (Guide.IsVisible || 
                         (!Pad.IsConnected || 
-                            (InGame.Temp.GameMode != GameMode.SinglePlayer && Pad2.IsAssigned && !Pad2.IsConnected))))
+                            (InGame.Temp.GameMode != GameMode.Single && Pad2.IsAssigned && !Pad2.IsConnected))))
           {
             Audio.SoundEffectPlay(new AudioFile("Pause", 100, 100));
             // Goes through PlaySong, so nothing is replayed while music is off.
@@ -137,7 +137,7 @@ namespace Galmelio.Play.Rpg.Scene
             InGame.Tags.Update();
             InGame.Map.Update();
             InGame.Player1.Update();
-            if (InGame.Temp.GameMode != GameMode.SinglePlayer)
+            if (InGame.Temp.GameMode != GameMode.Single)
               InGame.Player2.Update();
 
             InGame.Screen.Update();

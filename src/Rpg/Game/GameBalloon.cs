@@ -66,7 +66,7 @@ namespace Galmelio.Play.Rpg.Game
         {
 			this.color = c;
             this.pages[0].PageGraphic.Direction = (short)(((c - 1) * 2) + 2);
-            this.Dir = (short)(((c - 1) * 2) + 2);
+            this.Dir = ((c - 1) * 2) + 2;
         }
 
         private void InitializePower(Surprise item)
@@ -186,23 +186,23 @@ namespace Galmelio.Play.Rpg.Game
             if (IsPopping || IsErased) return;
             UpdatePlayer(InGame.Player1);
 
-            if (InGame.Temp.GameMode != GameMode.SinglePlayer && !IsPopping) 
+            if (InGame.Temp.GameMode != GameMode.Single && !IsPopping) 
                 UpdatePlayer(InGame.Player2);
         }
 
         public override void UpdateMove()
         {
-            float _fakeRealX, _fakeRealY;
-            int _realX, _realY;
+            float lastFRealX, lastFRealY;
+            int lastRealX, lastRealY;
             float speed = InGame.Map.GameSpeed;
             if (this.SpecialItem == Surprise.Stone)
             {
                 speed = 16;
             }
-            _fakeRealX = this.fRealX;
-            _fakeRealY = this.fRealY;
-            _realX = this.RealX;
-            _realY = this.RealY;
+            lastFRealX = this.fRealX;
+            lastFRealY = this.fRealY;
+            lastRealX = this.RealX;
+            lastRealY = this.RealY;
 
             // Bottom;
             if (this.Y > this.fRealY)
@@ -231,16 +231,16 @@ namespace Galmelio.Play.Rpg.Game
             if (
                 this.IsCollidingWithPlayer(InGame.Player1) ||
                 !InGame.Map.IsValid(this.RealX, this.RealY) ||
-                InGame.Temp.GameMode != GameMode.SinglePlayer &&
+                InGame.Temp.GameMode != GameMode.Single &&
                 this.IsCollidingWithPlayer(InGame.Player2)
                 )
             {
-                this.RealX = (int)_fakeRealX;
-                this.RealY = (int)_fakeRealY;
-                this.fRealX = _fakeRealX;
-                this.fRealY = _fakeRealY;
-                this.RealX = _realX;
-                this.RealY = _realY;
+                this.RealX = (int)lastFRealX;
+                this.RealY = (int)lastFRealY;
+                this.fRealX = lastFRealX;
+                this.fRealY = lastFRealY;
+                this.RealX = lastRealX;
+                this.RealY = lastRealY;
             }
             if ((this.SpecialItem == Surprise.Mummy) && (this.Y == 688))
             {
@@ -281,7 +281,7 @@ namespace Galmelio.Play.Rpg.Game
                 {
                     if (
                         this.SpecialItem != Surprise.Mummy &&
-                        this.SpecialItem != Surprise.None
+                        this.SpecialItem != Surprise.Balloon
                         )
                     {
                         if (this.SpecialItem == Surprise.Fifty)
@@ -315,7 +315,7 @@ namespace Galmelio.Play.Rpg.Game
                 {
                     if (player.StarCounter == 0)
                     {
-                        if (this.SpecialItem != Surprise.None)
+                        if (this.SpecialItem != Surprise.Balloon)
                         {
                             if (this.SpecialItem == Surprise.Fifty)
                             {
