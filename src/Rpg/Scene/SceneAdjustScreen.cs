@@ -17,35 +17,35 @@ namespace Galmelio.Play.Rpg.Scene
 {
     public class SceneAdjustScreen : SceneBase
     {
-        WindowBase commandwindow; // command window
+        WindowBase helpWindow; // help window
 
         public override void LoadSceneContent()
         {
             
-            this.commandwindow = new WindowBase(0, 0, (int)GalmelioEdit.GameWindowWidth, (int)GalmelioEdit.GameWindowHeight);
-            this.commandwindow.Contents = new Bitmap((int)GalmelioEdit.GameWindowWidth, (int)GalmelioEdit.GameWindowHeight);
+            this.helpWindow = new WindowBase(0, 0, GalmelioEdit.GameWindowWidth, GalmelioEdit.GameWindowHeight);
+            this.helpWindow.Contents = new Bitmap(GalmelioEdit.GameWindowWidth, GalmelioEdit.GameWindowHeight);
              
             // draw help  
-            this.commandwindow.Contents.Font.Color = Color.White;
-            this.commandwindow.Contents.Font.Size = 32;
+            this.helpWindow.Contents.Font.Color = Color.White;
+            this.helpWindow.Contents.Font.Size = 32;
 
-            this.commandwindow.Contents.DrawText(0, 32 * 2, 1280, 32, "Adjust Game Area to your TV", 1, true);
-            this.commandwindow.Contents.DrawText(0, 128, 1280, 32, "DPad Up to Zoom In", 1, true);
-            this.commandwindow.Contents.DrawText(0, 192, 1280, 32, "DPAd Down to Zoom Out", 1, true);
-            this.commandwindow.Contents.DrawText(0, 256, 1280, 32, "Start to Exit", 1, true);
+            this.helpWindow.Contents.DrawText(0, 32 * 2, GalmelioEdit.GameWindowWidth, 32, "Adjust Game Area to your TV", 1, true);
+            this.helpWindow.Contents.DrawText(0, 128, GalmelioEdit.GameWindowWidth, 32, "DPad Up to Zoom In", 1, true);
+            this.helpWindow.Contents.DrawText(0, 192, GalmelioEdit.GameWindowWidth, 32, "DPAd Down to Zoom Out", 1, true);
+            this.helpWindow.Contents.DrawText(0, 256, GalmelioEdit.GameWindowWidth, 32, "Start to Exit", 1, true);
 
             Graphics.Transition(40);
         }
 
         public override void Dispose()
         {
-            this.commandwindow.Dispose();
+            this.helpWindow.Dispose();
             Graphics.Freeze();
         }
 
         public override void Update()
         {
-            commandwindow.Update();
+            helpWindow.Update();
 
             // pads 1 and 2
             if (Pad.IsPressed(Buttons.DPadUp) || Pad2.IsPressed(Buttons.DPadUp))

@@ -31,13 +31,13 @@ namespace Galmelio.Play.Rpg.Scene
             title = new Sprite(Graphics.Background);
             title.Z = 0;
             title.Bitmap = Cache.Picture(Data.System.TitleName);
-            title.Bitmap.DrawText(0, 0, (int)GalmelioEdit.GameWindowWidth, 32, "Awards", 1, true);
+            title.Bitmap.DrawText(0, 0, GalmelioEdit.GameWindowWidth, 32, "Awards", 1, true);
             // The window grows 32 pixels per award plus AWARD_HEIGHT; it is then centred
             // horizontally and placed against the bottom of the screen.
-            window = new WindowBase(32, 32, (int)GalmelioEdit.GameWindowWidth - 64, InGame.Temp.AwardNb * 32 + AWARD_HEIGHT);
+            window = new WindowBase(32, 32, GalmelioEdit.GameWindowWidth - 64, InGame.Temp.AwardNb * 32 + AWARD_HEIGHT);
             window.Contents = new Bitmap(window.Width - 32, window.Height - 32);
-            window.X = ((int)GalmelioEdit.GameWindowWidth - window.Width) / 2;
-            window.Y = (int)GalmelioEdit.GameWindowHeight - window.Height;
+            window.X = (GalmelioEdit.GameWindowWidth - window.Width) / 2;
+            window.Y = GalmelioEdit.GameWindowHeight - window.Height;
             window.Contents.Font.Size = FONT_SIZE;
 
             for (int i = 0; i < InGame.Temp.AwardNb; i++)
@@ -47,12 +47,12 @@ namespace Galmelio.Play.Rpg.Scene
                 // integer division; with a height of 720 that is 8 rows, so award 10 lands in
                 // column 1, row 2 (x 256, y 128). The last argument sets the icon opacity: 255 if
                 // unlocked, 64 if not.
-                window.Contents.Blit(i / ((int)(GalmelioEdit.GameWindowHeight - 196) / AWARD_HEIGHT) * AWARD_WIDTH, i % ((int)(GalmelioEdit.GameWindowHeight - 196) / AWARD_HEIGHT) * AWARD_HEIGHT, Cache.Icon("icon_success_empty"), new Rectangle(0, 0, AWARD_WIDTH, AWARD_HEIGHT), 
-                InGame.System.Awards[i] ? (byte)255 : (byte)AWARD_HEIGHT);
+                window.Contents.Blit(i / ((GalmelioEdit.GameWindowHeight - 196) / AWARD_HEIGHT) * AWARD_WIDTH, i % ((GalmelioEdit.GameWindowHeight - 196) / AWARD_HEIGHT) * AWARD_HEIGHT, Cache.Icon("icon_success_empty"), new Rectangle(0, 0, AWARD_WIDTH, AWARD_HEIGHT), 
+                InGame.System.Awards[i] ? (byte)255 : (byte)64);
                 window.Contents.Font.Color = Color.White;
                 // The text sits 64 pixels right of and 32 pixels below the tile origin; unlocked
                 // names come from the Award enum name with underscores turned into spaces.
-                window.Contents.DrawText(new Rectangle(i / ((int)(GalmelioEdit.GameWindowHeight - 196) / AWARD_HEIGHT) * AWARD_WIDTH + AWARD_HEIGHT, i % ((int)(GalmelioEdit.GameWindowHeight - 196) / AWARD_HEIGHT) * AWARD_HEIGHT + 32, AWARD_WIDTH, 32),
+                window.Contents.DrawText(new Rectangle(i / ((GalmelioEdit.GameWindowHeight - 196) / AWARD_HEIGHT) * AWARD_WIDTH + AWARD_HEIGHT, i % ((GalmelioEdit.GameWindowHeight - 196) / AWARD_HEIGHT) * AWARD_HEIGHT + 32, AWARD_WIDTH, 32),
                 InGame.System.Awards[i] ? InGame.System.Replace(((Award)i).ToString(), '_', ' ') : "LOCKED", 0, false);
             }
             Graphics.Transition(40);

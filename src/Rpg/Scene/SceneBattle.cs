@@ -43,7 +43,7 @@ namespace Galmelio.Play.Rpg.Scene
             title.Bitmap = Cache.Picture(Data.System.TitleName);
             // Writes the caption onto the loaded title bitmap in a 32-pixel-high band that spans
             // the full game window width at the top.
-            title.Bitmap.DrawText(0, 0, (int)(GalmelioEdit.GameWindowWidth), 32, "Death-Match", 1, true);
+            title.Bitmap.DrawText(0, 0, GalmelioEdit.GameWindowWidth, 32, "Death-Match", 1, true);
 
 
             // The order of this list sets the window index, so cases 0 to 5 in Update must be kept

@@ -28,8 +28,7 @@ namespace Galmelio.Play.Rpg.Scene
             choices.Add("Shutdown");
             choices.Add("To Title");
 
-            int window_height = 256;
-            commandwindow = new WindowCommand(window_height, choices);
+            commandwindow = new WindowCommand(256, choices);
             commandwindow.Viewport = Graphics.Foreground;
             commandwindow.X = GalmelioEdit.GameWindowCenterX - commandwindow.Width / 2;
             commandwindow.Y = GalmelioEdit.GameWindowCenterY - commandwindow.Height / 2;

@@ -21,7 +21,7 @@ namespace Galmelio.Play.Rpg.Scene
             title = new Sprite(Graphics.Background);
             title.Z = 0;
             title.Bitmap = Cache.Picture(Game.Data.System.TitleName);
-            title.Bitmap.DrawText(0, 0, (int)GalmelioEdit.GameWindowWidth, 32, "Music Selection", 1, true);
+            title.Bitmap.DrawText(0, 0, GalmelioEdit.GameWindowWidth, 32, "Music Selection", 1, true);
             List<string> commands = new List<string>();
             if (InGame.System.IsMusicOn)
             {
@@ -36,8 +36,7 @@ namespace Galmelio.Play.Rpg.Scene
             commands.Add("Rock Theme");
             commands.Add("Lounge Theme");
             commands.Add("Back to Options");
-            int window_height = commands.Count * 32 + 32;
-            commandwindow = new WindowCommand(window_height, commands);
+            commandwindow = new WindowCommand(commands.Count * 32 + 32, commands);
             commandwindow.X = GalmelioEdit.GameWindowCenterX - commandwindow.Width / 2;
             commandwindow.Y = GalmelioEdit.GameWindowCenterY - commandwindow.Height / 2;
 

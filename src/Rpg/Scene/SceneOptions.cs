@@ -16,28 +16,28 @@ namespace Galmelio.Play.Rpg.Scene
             title = new Sprite(Graphics.Background);
             title.Z = 0;
             title.Bitmap = Cache.Picture(Data.System.TitleName);
-            title.Bitmap.DrawText(0, 0, (int)GalmelioEdit.GameWindowWidth, 32, "Options", 1, true);
+            title.Bitmap.DrawText(0, 0, GalmelioEdit.GameWindowWidth, 32, "Options", 1, true);
 
-            System.Collections.Generic.List<string> l = new System.Collections.Generic.List<string>();
+            System.Collections.Generic.List<string> commands = new System.Collections.Generic.List<string>();
 
-            l.Add("Music Selection");
+            commands.Add("Music Selection");
             if (InGame.System.Difficulty == 0)
-                l.Add("Difficulty : Cool");
+                commands.Add("Difficulty : Cool");
             else if (InGame.System.Difficulty == 1)
-                l.Add("Difficulty : Chill");
+                commands.Add("Difficulty : Chill");
             else
-                l.Add("Difficulty : Thrill");
-            l.Add("High-Scores");
-            l.Add("Surprises List");
-            l.Add("Update Shout Texts");
-            l.Add("Change Name:" + InGame.System.Player1Name);
-            l.Add("Change Name:" + InGame.System.Player2Name);
-            l.Add("Awards");
-            l.Add("Credits / Contact");
-            l.Add("Adjust Screen");
-            l.Add("Back to Title");
+                commands.Add("Difficulty : Thrill");
+            commands.Add("High-Scores");
+            commands.Add("Surprises List");
+            commands.Add("Update Shout Texts");
+            commands.Add("Change Name:" + InGame.System.Player1Name);
+            commands.Add("Change Name:" + InGame.System.Player2Name);
+            commands.Add("Awards");
+            commands.Add("Credits / Contact");
+            commands.Add("Adjust Screen");
+            commands.Add("Back to Title");
 
-            commandwindow = new WindowCommand(424, l);
+            commandwindow = new WindowCommand(424, commands);
             commandwindow.X = GalmelioEdit.GameWindowCenterX-commandwindow.Width/2;
             commandwindow.Y = GalmelioEdit.GameWindowCenterY - commandwindow.Height / 2;
             Graphics.Transition(40);

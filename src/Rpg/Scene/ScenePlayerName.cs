@@ -30,7 +30,7 @@ namespace Galmelio.Play.Rpg.Scene
             this.title = new Sprite(Graphics.Background);
             this.title.Z = 0;
             this.title.Bitmap = Cache.Picture(Game.Data.System.TitleName);
-            this.title.Bitmap.DrawText(0, 0, (int)GalmelioEdit.GameWindowWidth, 32, "Change Name", (int)AlignmentStyle.Center, true);
+            this.title.Bitmap.DrawText(0, 0, GalmelioEdit.GameWindowWidth, 32, "Change Name", (int)AlignmentStyle.Center, true);
             this.editWindow = new WindowKeyEdit(MAX_CHAR);
             this.editWindow.IsVisible = false;
             this.inputWindow = new WindowNameInput();

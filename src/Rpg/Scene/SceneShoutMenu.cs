@@ -22,7 +22,7 @@ namespace Galmelio.Play.Rpg.Scene
             title = new Sprite(Graphics.Background);
             title.Z = 0;
             title.Bitmap = Cache.Picture(Data.System.TitleName);
-            title.Bitmap.DrawText(0, 0, (int)Edit.GalmelioEdit.GameWindowWidth, 32, "Shout Menu", 1);
+            title.Bitmap.DrawText(0, 0, Edit.GalmelioEdit.GameWindowWidth, 32, "Shout Menu", 1);
 
             List<string> commands = new List<string>();
             commands.Add(InGame.System.Player1Name + " Shouts");

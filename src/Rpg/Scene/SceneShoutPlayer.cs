@@ -36,14 +36,14 @@ namespace Galmelio.Play.Rpg.Scene
             this.title = new Sprite(Graphics.Background);
             this.title.Z = 0;
             this.title.Bitmap = Cache.Picture(Game.Data.System.TitleName);
-            this.title.Bitmap.DrawText(0, 0, (int)GalmelioEdit.GameWindowWidth, 32, "Change Shout", (int)AlignmentStyle.Center, true);
-            List<string> temp = new List<string>();
+            this.title.Bitmap.DrawText(0, 0, GalmelioEdit.GameWindowWidth, 32, "Change Shout", (int)AlignmentStyle.Center, true);
+            List<string> commands = new List<string>();
             foreach (string str in Game.InGame.Temp.ChosenPlayer == Game.InGame.Player1 ? Game.InGame.System.ShoutPlayer1 : Game.InGame.System.ShoutPlayer2)
-                temp.Add(str);
+                commands.Add(str);
             // This extra entry must stay last, because list mode treats the final index as the
             // exit choice and Dispose strips the last item before saving.
-            temp.Add("Back to Shout Menu");
-            this.commandwindow = new WindowCommand(360, temp);
+            commands.Add("Back to Shout Menu");
+            this.commandwindow = new WindowCommand(360, commands);
             this.commandwindow.Contents.Font.Size = 16;
             this.commandwindow.X = GalmelioEdit.GameWindowCenterX - this.commandwindow.Width / 2;
             this.commandwindow.Y = GalmelioEdit.GameWindowCenterY - this.commandwindow.Height / 2;

@@ -41,8 +41,8 @@ namespace Galmelio.Play.Rpg.Scene
             /*Load the bitmap*/
             Storage.StartLoading();
 
-            string[] array = { "", "Pictures/", "Particles/" };
-            foreach (string folder in array)
+            string[] folders = { "", "Pictures/", "Particles/" };
+            foreach (string folder in folders)
             {
                 // Each folder name is appended to the content root after a slash, and every
                 // file is loaded under that folder by its name without extension.
@@ -50,7 +50,7 @@ namespace Galmelio.Play.Rpg.Scene
                 
                 foreach (FileInfo fi in dir.GetFiles())
                 {
-                    string name = Path.GetFileNameWithoutExtension((string)fi.Name);
+                    string name = Path.GetFileNameWithoutExtension(fi.Name);
                     Cache.LoadBitmap(folder, name, 0);
                 }
             }
@@ -89,7 +89,7 @@ namespace Galmelio.Play.Rpg.Scene
             {
                 // Letters sample the table evenly: with 11 letters, letter 1 uses entry 60 / 11 =
                 // 5 and letter 10 uses entry 54.
-                Logo.Bitmap.Font.Size = (float)cosinus[i * cosinus.Count / startText.Length];
+                Logo.Bitmap.Font.Size = cosinus[i * cosinus.Count / startText.Length];
                 switch (i % 4)
                 {
                     case 0:

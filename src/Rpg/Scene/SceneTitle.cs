@@ -76,7 +76,7 @@ namespace Galmelio.Play.Rpg.Scene
 
             title.Bitmap.Font.Size = 24;
             title.Bitmap.Font.Color = Color.White;
-            title.Bitmap.DrawText(0, 32 * 6, (int)GalmelioEdit.GameWindowWidth, 32, "Some Fun for Smart People", 1, true);
+            title.Bitmap.DrawText(0, 32 * 6, GalmelioEdit.GameWindowWidth, 32, "Some Fun for Smart People", 1, true);
 
             #endregion
 
@@ -266,7 +266,7 @@ namespace Galmelio.Play.Rpg.Scene
                         title.Bitmap = Cache.Picture(Data.System.TitleName);
                         title.Bitmap.Font.Size = 24;
                         title.Bitmap.Font.Color = Color.White;
-                        title.Bitmap.DrawText(0, 32 * 6, (int)GalmelioEdit.GameWindowWidth, 32, "Some Fun for Smart People", 1, true);
+                        title.Bitmap.DrawText(0, 32 * 6, GalmelioEdit.GameWindowWidth, 32, "Some Fun for Smart People", 1, true);
                         commandWindow.Refresh();
                         InGame.Temp.IsReadyToSave = true;
                         break;
@@ -279,7 +279,7 @@ namespace Galmelio.Play.Rpg.Scene
                         title.Bitmap = Cache.Picture(Data.System.TitleName);
                         title.Bitmap.Font.Size = 24;
                         title.Bitmap.Font.Color = Color.White;
-                        title.Bitmap.DrawText(0, 32 * 6, (int)GalmelioEdit.GameWindowWidth, 32, "Some Fun for Smart People", 1, true);
+                        title.Bitmap.DrawText(0, 32 * 6, GalmelioEdit.GameWindowWidth, 32, "Some Fun for Smart People", 1, true);
                         commandWindow.Refresh();
                         InGame.Temp.IsReadyToSave = true;
                         break;
