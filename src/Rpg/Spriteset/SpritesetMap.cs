@@ -107,7 +107,7 @@ namespace Galmelio.Play.Rpg.Spriteset
             pictureSprites[0] = new Sprite(Graphics.Background);
             pictureSprites[0].Bitmap = Cache.Picture("Items");
             pictureSprites[0].Z = -400;
-            pictureSprites[0].Y = (int)(GalmelioEdit.GameWindowHeight - pictureSprites[0].Bitmap.Height);
+            pictureSprites[0].Y = GalmelioEdit.GameWindowHeight - pictureSprites[0].Bitmap.Height;
             pictureSprites[0].X = 0;
 
             pictureSprites[1] = new Sprite(Graphics.Background);
@@ -236,9 +236,9 @@ namespace Galmelio.Play.Rpg.Spriteset
 		/// </summary>
         void UpdateParticle()
         {
-            for (int i2 = spriteParticles.Count; i2 < InGame.Map.Particles.Count; i2++)
+            for (int i = spriteParticles.Count; i < InGame.Map.Particles.Count; i++)
             {
-                CreateParticle(InGame.Map.Particles[i2].FromEvent, InGame.Map.Particles[i2].Effect);
+                CreateParticle(InGame.Map.Particles[i].FromEvent, InGame.Map.Particles[i].Effect);
             }
             List<GameParticle> gameToBeRemoved = new List<GameParticle>();
             foreach (GameParticle particle in InGame.Map.Particles)
@@ -261,10 +261,10 @@ namespace Galmelio.Play.Rpg.Spriteset
                     toBeRemoved.Add(particlesprite);
                 }
             }
-            for (int i3 = 0; i3 < toBeRemoved.Count; i3++)
+            for (int i = 0; i < toBeRemoved.Count; i++)
             {
-                spriteParticles.Remove(toBeRemoved[i3]);
-                toBeRemoved[i3].Dispose();
+                spriteParticles.Remove(toBeRemoved[i]);
+                toBeRemoved[i].Dispose();
             }
         }
 
@@ -398,8 +398,7 @@ namespace Galmelio.Play.Rpg.Spriteset
 
         void SetupRangeSprite(GameRanged range)
         {
-            SpriteCharacter sprite = new SpriteCharacter(Graphics.Background, range);
-            rangedSprites.Add(sprite);
+            rangedSprites.Add(new SpriteCharacter(Graphics.Background, range));
         }
         void UpdateRangedSprite()
         {

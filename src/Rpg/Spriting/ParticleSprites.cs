@@ -80,9 +80,9 @@ namespace Galmelio.Play.Rpg.Spriting
             }
 
             base.Update();
-            for (int y = 0; y < maxParticles; y++)
+            for (int c = 0; c < maxParticles; c++)
             {
-                particles[y].Z = Ev.ScreenZ() - 1;
+                particles[c].Z = Ev.ScreenZ() - 1;
             }
         }
         #endregion
@@ -136,7 +136,7 @@ namespace Galmelio.Play.Rpg.Spriting
             Setup(fromEvent, fromViewport, "Particles/", "smoke");
             for (int c = 0; c < maxParticles; c++)
             {
-                opacity[c] = (c + 1) * 12;
+                opacity[c] = (c + 1) * fadingOpacity;
             }
         }
         #endregion

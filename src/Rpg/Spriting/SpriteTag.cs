@@ -16,12 +16,12 @@ namespace Galmelio.Play.Rpg.Spriting
     {
         public Tag TagData;
 
-        public SpriteTag(Tag spriteTag)
+        public SpriteTag(Tag tag)
             : base(Graphics.Background)
         {
-            TagData = spriteTag;
-            this.X = spriteTag.Character.ScreenX;
-            this.Y = spriteTag.Character.ScreenY;
+            TagData = tag;
+            this.X = tag.Character.ScreenX;
+            this.Y = tag.Character.ScreenY;
         }
     }
 }

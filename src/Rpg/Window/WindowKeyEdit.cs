@@ -17,11 +17,11 @@ namespace Galmelio.Play.Rpg.Window
         public string Name = string.Empty;		
         const int STEP = 24;
 		
-        public WindowKeyEdit(int max_char)
+        public WindowKeyEdit(int maxChar)
            : base(0, 0, 640, 128)
         {
             this.Contents = new Bitmap(this.Width - 32, this.Height - 32);
-            this.maxChar = max_char;
+            this.maxChar = maxChar;
             this.Index = 0;
             this.Refresh();
         }
@@ -69,8 +69,7 @@ namespace Galmelio.Play.Rpg.Window
             this.Contents.DrawText(320 - maxChar * 14 + 10 * STEP + 12, 32, STEP, 32, "-", 1);
             for(int i = 0; i < this.Name.Length; i++)
 			{
-                char letter = letters[i];
-                this.Contents.DrawText(320 - maxChar * 14 + i * STEP, 32, STEP, 32, letter.ToString(), 1);
+                this.Contents.DrawText(320 - maxChar * 14 + i * STEP, 32, STEP, 32, letters[i].ToString(), 1);
 			}
         }
         public void Update()
