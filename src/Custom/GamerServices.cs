@@ -388,17 +388,17 @@ namespace Galmelio.Play.Custom
             get
             {
                 //search for a server session that is advertising support for this particular game
-                NetworkSessionProperties nt_properties = new NetworkSessionProperties();
+                NetworkSessionProperties properties = new NetworkSessionProperties();
                 // Setting slot 0 to 0 limits Find to sessions that advertise the same value in
                 // that property.
-                nt_properties[0] = 0; // this will be used to identify which game we want to join
+                properties[0] = 0; // this will be used to identify which game we want to join
 
                 AvailableNetworkSessionCollection sessions;
                 try
                 {
                     // Searches player-match sessions for the current signed-in gamer; a null gamer
                     // or any search failure ends in false.
-                    sessions = NetworkSession.Find(NetworkSessionType.PlayerMatch, new SignedInGamer[] { GamerServices.CurrentSignedInGamer }, nt_properties);
+                    sessions = NetworkSession.Find(NetworkSessionType.PlayerMatch, new SignedInGamer[] { GamerServices.CurrentSignedInGamer }, properties);
                 }
                 catch (Exception)
                 {
@@ -406,14 +406,14 @@ namespace Galmelio.Play.Custom
                 }
 
                 using (sessions)
-                foreach (AvailableNetworkSession nx in sessions)
+                foreach (AvailableNetworkSession availableSession in sessions)
                 {
                     //we join the first session hosted by the server
-                    if (nx.HostGamertag == XBOX_SERVER_GAMERTAG)
+                    if (availableSession.HostGamertag == XBOX_SERVER_GAMERTAG)
                     {
                         // Only the first session whose host has the fixed server gamertag is
                         // joined and stored; later results are ignored.
-                        networkSession = NetworkSession.Join(nx);
+                        networkSession = NetworkSession.Join(availableSession);
                         HookSessionEvents();
                         return true;
                     }

@@ -84,7 +84,7 @@ namespace Galmelio.Play.Custom
             nextSprite.Bitmap = new Bitmap(240, TEXT_SIZE);
             nextSprite.Bitmap.Font.Name = GalmelioEdit.DefaultFont;
             nextSprite.Bitmap.Font.Color = Color.Yellow;
-            nextSprite.Bitmap.Font.Size = 28;
+            nextSprite.Bitmap.Font.Size = TEXT_SIZE;
             nextSprite.X = (GalmelioEdit.GameWindowWidth / 2) - 32;
             nextSprite.Y = 0;
             nextSprite.Z = 999;
@@ -97,7 +97,7 @@ namespace Galmelio.Play.Custom
             p1Sprite.Bitmap.Font.Color = Color.Yellow;
             p1Sprite.Bitmap.Font.Size = TEXT_SIZE;
 
-            p2Sprite.Bitmap = new Bitmap(Math.Max(128, InGame.System.Player2Name.Length * TEXT_SIZE), 28);
+            p2Sprite.Bitmap = new Bitmap(Math.Max(128, InGame.System.Player2Name.Length * TEXT_SIZE), TEXT_SIZE);
             p2Sprite.Bitmap.Font.Name = GalmelioEdit.DefaultFont;
             p2Sprite.Bitmap.Font.Color = Color.Yellow;
             p2Sprite.Bitmap.Font.Size = TEXT_SIZE;
@@ -258,7 +258,7 @@ namespace Galmelio.Play.Custom
             int j = 0;
             foreach (Surprise surp in InGame.Player1.Surprises)
             {
-                ((DrawableGameComponent)p1Powers[j]).Visible = (surp == Surprise.Balloon ? false : true);
+                p1Powers[j].Visible = (surp == Surprise.Balloon ? false : true);
                 p1Powers[j].SourceRect = InGame.System.PowerIconRectangle(surp);
                 j++;
             }
@@ -266,7 +266,7 @@ namespace Galmelio.Play.Custom
             j = 0;
             foreach (Surprise surp in InGame.Player2.Surprises)
             {
-                ((DrawableGameComponent)p2Powers[j]).Visible = (surp == Surprise.Balloon ? false : (InGame.Temp.GameMode == GameMode.Single ? false : true));
+                p2Powers[j].Visible = (surp == Surprise.Balloon ? false : (InGame.Temp.GameMode == GameMode.Single ? false : true));
                 p2Powers[j].SourceRect = InGame.System.PowerIconRectangle(surp);
                 j++;
             }

@@ -11,7 +11,7 @@ namespace Galmelio.Play.Custom
         private const int CAN_MOVE_OVER_TAG = 1;
         private const int RANGED_SPEED = 5;
 
-        private bool Doble;
+        private bool isDouble;
         public bool IsRangedEnded = false;
         private GamePlayer player;
 
@@ -29,15 +29,15 @@ namespace Galmelio.Play.Custom
             SetDirection();
         }
 
-        public GameRanged(GamePlayer rangedFromPlayer, string characterName, int direction, bool doble)
+        public GameRanged(GamePlayer rangedFromPlayer, string characterName, int direction, bool isDouble)
         {
             Dir = direction;
             player = rangedFromPlayer;
             this.CharacterName = characterName;
-            this.CollisionWidth = doble ? 64 : 32;
-            this.CollisionHeight = doble ? 64 : 32;
+            this.CollisionWidth = isDouble ? 64 : 32;
+            this.CollisionHeight = isDouble ? 64 : 32;
 
-            if (doble)
+            if (isDouble)
             {
                 this.ZoomX = 2.0f;
                 this.ZoomY = 2.0f;
